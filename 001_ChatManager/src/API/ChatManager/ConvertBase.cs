@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+
+namespace API.ChatManager {
+    public class ConvertBase {
+        public static int IDToUIN(int id)  {
+            int result=0;
+            string line;
+            string[] mainDan;
+            StreamReader file = new StreamReader(".\\data\\users.txt");
+            while (((line = file.ReadLine()) != null)) {
+                {
+                    mainDan = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                    if (Convert.ToInt32(mainDan[3]) == id) {
+                        result = Convert.ToInt32(mainDan[0]);
+                        break;
+                    }
+                }
+            }
+            file.Close();
+            return result;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace Cynovo.NOscar
+{
+public enum AuthenticationResponseErrorCode : ushort {
+	Success = 0x0000,
+	InvalidNickOrPassword = 0x0001,
+	ServiceUnavailable = 0X0002,
+	UnknownError = 0x0003,
+	IncorrectNickOrPassword = 0x0004,
+	MismatchNickOrPassword = 0x0005,
+	InternalClientError = 0x0006,
+	InvalidAccount = 0x0007,
+	DeletedAccount = 0x0008,
+	ExpiredAccount = 0x0009,
+	NoAccessToDatabase = 0x000A,
+	NoAccessToResolver = 0x000B,
+	InvalidDatabaseFields = 0x000C,
+	BadDatabaseStatus = 0x000D,
+	BadResolverStatus = 0x000E,
+	InternalError = 0x000F,
+	ServiceTemporarilyOffline = 0x0010,
+	SuspendedAccount = 0x0011,
+	DatabaseSendError = 0x0012,
+	DatabaseLinkError = 0x0013,
+	ReservationMapError = 0x0014,
+	ReservationLinkError = 0x0015,
+	TooManyUsersFromThisIP = 0x0016,
+	TooManyUsersFromThisIPReservation = 0x0017,
+	RateLimitExceededReservation = 0x0018,
+	UserTooHeavilyWarned = 0x0019,
+	ReservationTimeout = 0x001A,
+	UpdateRequired = 0x001B,
+	UpdateRecommended = 0x001C,
+	RateLimitExceeded = 0x001D,
+	CannotRegister = 0x001E,
+	InvalidSecurID = 0x0020,
+	AccountSuspendedBecauseOfAge = 0x0022
+}
+}

@@ -1,0 +1,4 @@
+namespace Cynovo.NOscar
+{
+public delegate void FlapEventHandler(object sender, FlapEventArgs e);
+}

@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Cynovo.NOscar
+{
+public interface IByteConvertible {
+	int GetByteLength();
+	void WriteBytes(Stream stream);
+}
+}

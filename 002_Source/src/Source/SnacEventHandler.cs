@@ -1,0 +1,4 @@
+namespace Cynovo.NOscar
+{
+public delegate void SnacEventHandler(object sender, SnacEventArgs e);
+}

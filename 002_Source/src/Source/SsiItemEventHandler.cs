@@ -1,0 +1,4 @@
+namespace Cynovo.NOscar
+{
+public delegate void SsiItemEventHandler(object sender, SsiItemEventArgs e);
+}
