@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 
 namespace Cynovo.NOscar
 {
@@ -46,6 +47,32 @@ namespace Cynovo.NOscar
                     grouplessBuddies = new BuddyCollection(this);
                 }
                 return grouplessBuddies;
+            }
+        }
+
+        /// <summary>
+        /// Renames an item of the server-side list; the callback gets the server's SsiAckSnac.
+        /// </summary>
+        internal void ChangeName(ushort groupID, ushort buddyID, string newName, EventHandler callback)
+        {
+            foreach (SsiItem item in Ssi.Items) {
+                if (item.GroupID != groupID || item.BuddyID != buddyID)
+                    continue;
+                byte[] data = item.Data.ToByteArray();
+                MemoryStream stream = new MemoryStream();
+                new SsiItem(newName, groupID, buddyID, item.Type).WriteBytes(stream);
+                stream.SetLength(stream.Length - 2);
+                stream.Write(NetworkBitConverter.GetBytes((ushort)data.Length), 0, 2);
+                stream.Write(data, 0, data.Length);
+                SsiItem renamed = new SsiItem(stream.ToArray(), 0, (int)stream.Length);
+                SendSnacSequence.SendSnac(Ssi.Connection, new SsiModifyItemsSnac(new SsiItem[] { renamed }), null, delegate(object sender, SnacEventArgs e) {
+                    if (e.Snac is SsiAckSnac) {
+                        Ssi.Replace(renamed);
+                        if (callback != null)
+                            callback(this, e);
+                    }
+                });
+                return;
             }
         }
 

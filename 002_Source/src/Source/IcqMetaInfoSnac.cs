@@ -68,7 +68,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 	{
 		//delete old SNAC data
 		Chain.Remove(1);
-		return base.GetByteLength() + GetDataLength();
+		return base.GetByteLength() + 4 + GetDataLength();
 	}
 	
 	private int GetDataLength()

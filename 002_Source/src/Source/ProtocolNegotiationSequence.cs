@@ -34,7 +34,16 @@ public sealed class ProtocolNegotiationSequence
 	
 	private void Process(ServerReadySnac snac)
 	{
-		ushort[] feeds = snac.Families;
+		ClientVersionsSnac nextSnac = new ClientVersionsSnac(GetFamilyVersions(snac.Families));
+		nextSnac.RequestID = 0;
+		connection.Send(nextSnac);
+	}
+	
+	/// <summary>
+	/// The client's version of each family the server offers.
+	/// </summary>
+	internal static FamilyVersion[] GetFamilyVersions(ushort[] feeds)
+	{
 		int count = 0;
 		for (int i = 0; i < feeds.Length; i++) {
 			if (GetFamilyVersion(feeds[i]) != 0)
@@ -48,12 +57,10 @@ public sealed class ProtocolNegotiationSequence
 				versions[pos++] = new FamilyVersion(feeds[i], ver);
 			}
 		}
-		ClientVersionsSnac nextSnac = new ClientVersionsSnac(versions);
-		nextSnac.RequestID = 0;
-		connection.Send(nextSnac);
+		return versions;
 	}
 	
-	private ushort GetFamilyVersion(ushort family)
+	private static ushort GetFamilyVersion(ushort family)
 	{
 		switch (family) {
 			case 0x0001: return 0x0004;

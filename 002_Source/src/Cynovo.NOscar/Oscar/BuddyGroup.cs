@@ -1,10 +1,11 @@
 using System;
+using System.Collections;
 
 namespace Cynovo.NOscar {
 	/// <summary>
 	/// Represents a group of buddies.
 	/// </summary>
-    public sealed class BuddyGroup {
+    public sealed class BuddyGroup : IEnumerable {
 		internal BuddyManager manager;
 		internal ushort groupID;
 		private string name;
@@ -55,6 +56,11 @@ namespace Cynovo.NOscar {
 		public BuddyCollection Buddies
 			{
 			get { if (buddies == null) buddies = new BuddyCollection (this); return buddies; }
+			}
+
+		IEnumerator IEnumerable.GetEnumerator ()
+			{
+			return Buddies.GetEnumerator ();
 			}
 
 		/// <summary>

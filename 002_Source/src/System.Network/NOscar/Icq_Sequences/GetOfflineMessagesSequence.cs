@@ -42,7 +42,7 @@ namespace Cynovo.NOscar
 				messages.Add(new IcqOfflineMessage(response.InfoData));
 			}
 			if (!response.MoreFollowing) {
-				IcqMetaInfoRequestSnac request = new IcqMetaInfoRequestSnac(uin, IcqMetaInfoType.OfflineMessageDelete, TlvChain.EmptyByteArray);
+				IcqMetaInfoRequestSnac request = new IcqMetaInfoRequestSnac(uin, IcqMetaInfoType.DeleteOfflineMessages, TlvChain.EmptyByteArray);
 				Connection.Send(request);
 				OnCompleted(e);
 			}

@@ -1,21 +1,6 @@
 namespace Cynovo.NOscar
 {
 	/// <summary>
-	/// Represents the SNAC error code for an IM request.
-	/// </summary>
-	public enum IcbmErrorCode : ushort
-	{
-		/// <summary>
-		/// An user is blocking you, or you're sending too fast.
-		/// </summary>
-		SorryTooSoon = 0x0005,
-		/// <summary>
-		/// An undefined error.
-		/// </summary>
-		Undefined = 0x0006
-	}
-
-	/// <summary>
 	/// Represents the SNAC(04,01) - ICBM Error
 	/// </summary>
 	public sealed class IcbmErrorSnac : Snac
