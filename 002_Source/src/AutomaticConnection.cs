@@ -94,6 +94,7 @@ namespace Cynovo.NOscar
 			connection.StateChanged += ConnectionStateChanged;
 			connection.SnacReceived += OnSnacReceived;
 			connection.Run(this); // this will block (run loop) until the connection closes.
+			SetState(ConnectionState.Dead);
 			connection = null;
 			result.Connection.Close();
 		}

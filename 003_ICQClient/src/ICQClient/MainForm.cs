@@ -12,38 +12,6 @@ namespace ICQClient
 {
 	public partial class MainForm : Form, IResult
 	{
-		private System.Windows.Forms.Label label23;
-		private System.Windows.Forms.Timer timer1;
-		private System.Windows.Forms.NumericUpDown numericUpDown4;
-		private System.Windows.Forms.Timer timer2;
-		private System.Windows.Forms.CheckBox checkBox5;
-		private System.Windows.Forms.RichTextBox richTextBox5;
-		private System.Windows.Forms.NumericUpDown numericUpDown5;
-		private System.Windows.Forms.NumericUpDown numericUpDown1;
-		private System.Windows.Forms.NumericUpDown numericUpDown6;
-		private System.Windows.Forms.ToolStripMenuItem включитьtoolStripMenuItem3;
-		private System.Windows.Forms.CheckBox checkBox3;
-		private System.Windows.Forms.RadioButton radioButton2;
-		private System.Windows.Forms.RadioButton radioButton1;
-		private System.Windows.Forms.NumericUpDown numericUpDown8;
-		private System.Windows.Forms.CheckBox checkBox6;
-		private System.Windows.Forms.TextBox packetViewTextBox;
-		private System.Windows.Forms.Button disconnectButton;
-		private System.Windows.Forms.Button loginButton;
-		private System.Windows.Forms.TextBox passwordTextBox;
-		private System.Windows.Forms.TextBox loginUinTextBox;
-		private System.Windows.Forms.TextBox serverTextBox;
-        private NotifyIcon notifyIcon1;
-		private System.Windows.Forms.TextBox textBox4;
-		private System.Windows.Forms.CheckBox checkBox2;
-		private System.Windows.Forms.NumericUpDown numericUpDown3;
-		private System.Windows.Forms.NumericUpDown numericUpDown2;
-		private System.Windows.Forms.ToolStripMenuItem отключитьЧатToolStripMenuItem;
-		private ComboBox comboBox1;
-        private AutomaticConnection connection = null;
-		private System.Collections.Generic.List<string[]> quiz;
-		private string[] rooms;
-		
 		void LoginButtonClick(object sender, EventArgs e)
 		{
 		    if (connection != null)
@@ -123,7 +91,7 @@ namespace ICQClient
 
 		void ConnectionStateChanged(object sender, EventArgs e)
 		{
-			if (connection.State == ConnectionState.Online)
+			if (connection.State == ConnectionState.Active)
 			{
 				this.Invoke(new ButtonDelegate(buttonactive), loginButton, false);
 				this.Invoke(new ButtonDelegate(buttonactive), disconnectButton, true);
@@ -131,7 +99,7 @@ namespace ICQClient
 				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), отключитьЧатToolStripMenuItem, true);
 				this.Invoke(new LabelDelegate(labelset), label23, "В сети", System.Drawing.Color.Green);
 			}
-			else if (connection.State == ConnectionState.Offline)
+			else if (connection.State == ConnectionState.Dead)
 			{
 				this.Invoke(new ButtonDelegate(buttonactive), loginButton, true);
 				this.Invoke(new ButtonDelegate(buttonactive), disconnectButton, false);
@@ -139,7 +107,7 @@ namespace ICQClient
 				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), отключитьЧатToolStripMenuItem, false);
 				this.Invoke(new LabelDelegate(labelset), label23, "Не в сети", System.Drawing.Color.Red);
 			}
-			else if (connection.State == ConnectionState.Login)
+			else if (connection.State == ConnectionState.Connecting)
 			{
 				this.Invoke(new LabelDelegate(labelset), label23, "Подключение...", System.Drawing.Color.DarkOrange);
 			}

@@ -226,9 +226,82 @@ namespace ICQClient
         {
             if (listView3.SelectedIndices.Count != 0)
             {
-                ReplaceInFile(@".\data\complaints.txt", listView3.Items[listView3.SelectedIndices[0]].Text + "<string>" + listView3.Items[listView3.SelectedIndices[0]].SubItems[1].Text.Replace("<line:new>", "\n") + "\r\n", null);
+                ReplaceInFile(@".\data\complaints.txt", listView3.Items[listView3.SelectedIndices[0]].Text + "<string>" + listView3.Items[listView3.SelectedIndices[0]].SubItems[1].Text + "\r\n", null);
                 listView3.Items.RemoveAt(listView3.SelectedIndices[0]); textBox1.Clear(); textBox3.Clear(); textBox5.Clear();
             }
+        }
+
+        void button7_Click_1(object sender, EventArgs e)
+        {
+            if (comboBox1.SelectedItem != null && richTextBox3.Text != "")
+            {
+                string room = comboBox1.SelectedItem.ToString();
+                room = room.Substring(room.LastIndexOf('(') + 1).TrimEnd(')');
+                MessageToRoom(0, room, textBox2.Text != "" ? textBox2.Text + "\n" + richTextBox3.Text : richTextBox3.Text);
+            }
+        }
+
+        void SendButtonClick(object sender, EventArgs e)
+        {
+            SendMessage(messageTextBox.Text, sendTargetTextBox.Text);
+        }
+
+        void выходToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
+        void timer1_Tick(object sender, EventArgs e)
+        {
+            for (int i = listBox11.Count - 1; i >= 0; i--)
+            {
+                string[] idle = listBox11[i].Split('|');
+                int uin = Convert.ToInt32(idle[0]), minutes = Convert.ToInt32(idle[1]) + 1;
+                listBox11[i] = idle[0] + "|" + minutes;
+                if (minutes == numericUpDown3.Value - 1)
+                {
+                    SendMessage(UserWord(warningtimeout, uin), idle[0]);
+                }
+                else if (minutes >= numericUpDown3.Value)
+                {
+                    SendMessage(UserWord(kikedusertimeout, uin), idle[0]);
+                    MessageToRoom(uin, UserRoom(uin), UserWord(userexitofchat, uin));
+                    DeleteUserOnline(uin);
+                }
+            }
+            if (checkBox6.Checked && advertising.Length > 0 && ++time >= numericUpDown8.Value)
+            {
+                time = 0;
+                if (radioButton2.Checked) itemi = new Random().Next(advertising.Length);
+                MessageToAll(0, RegularWord(advertising[itemi % advertising.Length]));
+                itemi = (itemi + 1) % advertising.Length;
+            }
+        }
+
+        private void updateuserslist()
+        {
+            listView2.Items.Clear();
+            string line;
+            StreamReader reader = new StreamReader(@".\data\users.txt");
+            while ((line = reader.ReadLine()) != null)
+            {
+                if (!line.Contains("<string>")) continue;
+                string[] user = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                string room = UserRoom(Convert.ToInt32(user[0]));
+                ListViewItem item = listView2.Items.Add(user[2] + " - " + user[0] + " [" + (room ?? "0") + "]", room == null ? 0 : 1);
+                item.Name = user[0];
+            }
+            reader.Close();
+        }
+
+        private string StringRepeat(char symbol, int count)
+        {
+            return new string(symbol, count);
+        }
+
+        private void ReplaceInFile(string path, string find, string replacement)
+        {
+            File.WriteAllText(path, File.ReadAllText(path).Replace(find, replacement ?? ""));
         }
 
         private delegate void MessageGet();
@@ -261,7 +334,7 @@ namespace ICQClient
                 } else if (receivedSnac is IcbmErrorSnac) {
                     IcbmErrorCode errorCode = ((IcbmErrorSnac)receivedSnac).ErrorCode;
                     switch (errorCode) {
-                        case IcbmErrorCode.ClientOffline:
+                        case IcbmErrorCode.TargetIsOffline:
                             frm.richTextBox5.AppendText("To "+target+": "+text+"   (offline)\n");
                             break;
                         default:
