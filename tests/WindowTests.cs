@@ -86,7 +86,7 @@ public class WindowTests
 			Helpers.WaitFor(() => p.Text("richTextBox4").Contains("200002: Здравствуйте"));
 			Ui.Run(() => { p.Get<TextBox>("sendTargetTextBox").Text = "200002"; p.Get<TextBox>("messageTextBox").Text = "Привет"; });
 			p.Click("SendButtonClick");
-			Assert.Equal("Привет", p.Reply("200002"));
+			Assert.Equal("Привет", p.Reply("200002", "Привет"));
 			Helpers.WaitFor(() => p.Text("richTextBox5").Contains("To 200002: Привет"));
 			Ui.Run(() => p.Get<TextBox>("sendTargetTextBox").Text = "300001");
 			p.Click("SendButtonClick");
@@ -140,7 +140,7 @@ public class WindowTests
 				Assert.Equal("Эхо 1.0 tests Повторяет echo-сообщения", Ui.Run(() => string.Join(" ", p.Get<ListView>("listView1").Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
 				p.Login();
 				p.Say("200002", "echo раз-два");
-				Assert.Equal("раз-два", p.Reply("200002"));
+				Assert.Equal("раз-два", p.Reply("200002", "раз-два"));
 			}
 		} finally {
 			File.Delete(plugin);
@@ -157,9 +157,9 @@ public class WindowTests
 			p.Say("200003", "я здесь");
 			Helpers.WaitFor(() => p.Text("richTextBox4").Contains("я здесь"));
 			p.Click("timer1_Tick");
-			Assert.Contains("через минуту", p.Reply("200002"));
+			Assert.Contains("через минуту", p.Reply("200002", "через минуту"));
 			p.Click("timer1_Tick");
-			Assert.Equal("Вы долго молчали и были выведены из чата.", p.Reply("200002"));
+			Assert.Equal("Вы долго молчали и были выведены из чата.", p.Reply("200002", "выведены"));
 			Assert.Equal("Anna выходит из чата.", p.Reply("200003", "Anna"));
 			Assert.Equal(new[] { "200003|1" }, p.Get<System.Collections.Generic.List<string>>("listBox7"));
 			Assert.Equal(0, Ui.Run(() => p.Get<ListView>("listView2").Items["200002"].ImageIndex));

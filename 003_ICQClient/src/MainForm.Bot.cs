@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Cynovo.NOscar;
 using API.ChatManager;
 
@@ -6,6 +7,11 @@ namespace ICQClient
 {
 	public partial class MainForm
 	{
+		/// <summary>
+		/// Пользователи, заполняющие анкету: уин и номер вопроса.
+		/// </summary>
+		System.Collections.Generic.Dictionary<int, int> cinfoStep = new System.Collections.Generic.Dictionary<int, int>();
+
 		/// <summary>
 		/// Обрабатывает сообщение, пришедшее чат-боту.
 		/// </summary>
@@ -19,10 +25,236 @@ namespace ICQClient
 			{
 				plugin.Command(this, uin, text);
 			}
+			string command = text.Split(' ')[0].ToLower();
+			string param = text.Length > command.Length ? text.Substring(command.Length).Trim() : "";
+			string[] user = ModuleAPI.getUser(uin);
+			string room = UserRoom(uin);
+			if (user[0] == "unknown")
+			{
+				bool isreg = false;
+				for (int i = 0; i < max; i++) if (command == reg[i].ToLower()) isreg = true;
+				if (!isreg) SendMessage(requesreg, source);
+				else if (NickError(param, source)) { }
+				else
+				{
+					int id = 0;
+					foreach (string line in File.ReadAllLines(@".\data\users.txt"))
+					{
+						if (line.Contains("<string>")) id = Math.Max(id, Convert.ToInt32(line.Split(new string[] { "<string>" }, StringSplitOptions.None)[3]));
+					}
+					File.AppendAllText(@".\data\users.txt", source + "<string>0<string>" + param + "<string>" + (id + 1) + "<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n");
+					updateuserslist();
+					SendMessage(UserWord(thankreg, uin), source);
+					SendMessage(UserWord(moreinfofromreg, uin), source);
+					MessageToAll(uin, UserWord(userregofchat, uin));
+				}
+				return;
+			}
+			if (user[1] == "-1")
+			{
+				SendMessage(UserWord(youban, uin), source);
+				return;
+			}
 			for (var i = 0; i < listBox11.Count; i++)
 			{
 				if (listBox11[i].StartsWith(source + "|")) listBox11[i] = source + "|0";
 			}
+			if (cinfoStep.ContainsKey(uin))
+			{
+				int step = cinfoStep[uin];
+				ModuleAPI.giveUser(new string[] { "NAME", "SEX", "CITY" }[step], text, uin);
+				if (step < 2) cinfoStep[uin] = step + 1; else cinfoStep.Remove(uin);
+				SendMessage(UserWord(new string[] { yoursex, yourcity, thankchangeinfo }[step], uin), source);
+				return;
+			}
+			for (int i = 0; i < max; i++)
+			{
+				if (command == reg[i].ToLower())
+				{
+					SendMessage(UserWord(useralready, uin), source);
+					return;
+				}
+				if (command == enter[i].ToLower())
+				{
+					if (room != null) { SendMessage(UserWord(authalready, uin), source); return; }
+					room = checkBox3.Checked ? "0" : Convert.ToString(numericUpDown5.Value);
+					AddUserOnline(uin, room);
+					SendMessage(RoomWord(UserWord(authaccept, uin), room) + (room == "0" ? "\n" + roomselect + "\n" + RoomList() : ""), source);
+					MessageToRoom(uin, room, RoomWord(UserWord(userenterchat, uin), room));
+					return;
+				}
+				if (command == help[i].ToLower() || command == news[i].ToLower())
+				{
+					string file = command == help[i].ToLower() ? @".\data\help.txt" : @".\data\news.txt";
+					string content = File.Exists(file) ? File.ReadAllText(file).Trim() : "";
+					SendMessage(content == "" ? nonews : RegularWord(content), source);
+					return;
+				}
+				if (command == info[i].ToLower())
+				{
+					int target = TargetUin(param);
+					SendMessage(target == 0 ? usernotextis : UserWord(userinfo, target), source);
+					return;
+				}
+				if (command == minfo[i].ToLower())
+				{
+					SendMessage(UserWord(yourinfo, uin), source);
+					return;
+				}
+				if (command == cinfo[i].ToLower())
+				{
+					cinfoStep[uin] = 0;
+					SendMessage(UserWord(yourname, uin), source);
+					return;
+				}
+				if (command == nick[i].ToLower())
+				{
+					if (NickError(param, source)) return;
+					ModuleAPI.giveUser("NICK", param, uin);
+					updateuserslist();
+					SendMessage(UserWord(nickedited, uin), source);
+					if (room != null) MessageToRoom(uin, room, RoomWord(UserWord(userchangenick, uin), room));
+					return;
+				}
+				if (command == rooms[i].ToLower())
+				{
+					SendMessage(RoomList(), source);
+					return;
+				}
+				if (command == exit[i].ToLower() || command == online[i].ToLower() || command == allonline[i].ToLower() || command == room1[i].ToLower() || command == wear[i].ToLower() || command == croom[i].ToLower())
+				{
+					if (room == null) { SendMessage(UserWord(requestauth, uin), source); return; }
+				}
+				if (command == exit[i].ToLower())
+				{
+					MessageToRoom(uin, room, RoomWord(UserWord(userexitofchat, uin), room));
+					DeleteUserOnline(uin);
+					SendMessage(UserWord(exitofchat, uin), source);
+					return;
+				}
+				if (command == online[i].ToLower() || command == allonline[i].ToLower())
+				{
+					bool all = command == allonline[i].ToLower();
+					string result = all ? usersall : usersonline;
+					foreach (string[] t in Users())
+					{
+						if (all || t[1] == room) result += "\n" + RoomWord(UserWord(all ? usersallline : usersonlineline, Convert.ToInt32(t[0])), t[1]);
+					}
+					SendMessage(result, source);
+					return;
+				}
+				if (command == room1[i].ToLower() || command == wear[i].ToLower())
+				{
+					int target = command == wear[i].ToLower() ? TargetUin(param) : uin;
+					if (target == 0) SendMessage(usernotextis, source);
+					else if (UserRoom(target) == null) SendMessage(UserWord(usernotauth, target), source);
+					else SendMessage(RoomWord(UserWord(roomshow, target), UserRoom(target)), source);
+					return;
+				}
+				if (command == croom[i].ToLower())
+				{
+					int id;
+					string[] newroom = int.TryParse(param, out id) ? ModuleAPI.getRoom(id) : new string[] { "unknown" };
+					if (newroom[0] == "unknown") SendMessage(roomnotextis, source);
+					else if (param == room) SendMessage(RoomWord(UserWord(alreadyroom, uin), room), source);
+					else if (Convert.ToInt32(newroom[3]) > Convert.ToInt32(user[1])) SendMessage(RoomWord(UserWord(errorgrooproom, uin), param), source);
+					else if (newroom[5] == "1" && Convert.ToInt32(user[1]) < 2)
+					{
+						SendMessage(RoomWord(UserWord(closedroom1, uin), param), source);
+						MessageToRoom(uin, param, RoomWord(UserWord(closedroom2, uin), param));
+					}
+					else
+					{
+						MessageToRoom(uin, room, RoomWord(UserWord(userchangeroom, uin), param));
+						listBox7[listBox7.IndexOf(source + "|" + room)] = source + "|" + param;
+						updateuserslist();
+						SendMessage(RoomWord(UserWord(enterroom, uin), param), source);
+						MessageToRoom(uin, param, RoomWord(UserWord(userenterroom, uin), param));
+					}
+					return;
+				}
+			}
+			if (room == null)
+			{
+				SendMessage(UserWord(requestauth, uin), source);
+				return;
+			}
+			if (room == "0")
+			{
+				SendMessage(roomselect + "\n" + RoomList(), source);
+				return;
+			}
+			if (text.Length > numericUpDown2.Value)
+			{
+				text = text.Substring(0, Convert.ToInt32(numericUpDown2.Value));
+				SendMessage(UserWord(cutedmessage, uin), source);
+			}
+			foreach (string word in textBox4.Text.Split(','))
+			{
+				if (word.Trim() != "") text = System.Text.RegularExpressions.Regex.Replace(text, System.Text.RegularExpressions.Regex.Escape(word.Trim()), StringRepeat('*', word.Trim().Length), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			}
+			MessageToRoom(uin, room, RoomWord(UserWord(newmessage, uin), room).Replace("<message:text>", text));
+			for (int i = 0; i < quiz.Count; i++)
+			{
+				if (quiz[i][7] == room && quiz[i][2] != "" && text.Trim().ToLower() == quiz[i][2].ToLower())
+				{
+					quizsend(UserWord(answervalid, uin).Replace("<quiz:id>", quiz[i][1]).Replace("<quiz:question>", quiz[i][0]).Replace("<quiz:answer>", quiz[i][2]).Replace("<quiz:bonus>", quiz[i][4]), room);
+					ModuleAPI.giveUser("MONEY", Convert.ToString(Convert.ToInt32(user[7]) + Convert.ToInt32(quiz[i][4])), uin);
+					quizupdate(i);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Проверяет ник; при ошибке сообщает о ней пользователю.
+		/// </summary>
+		bool NickError(string name, string source)
+		{
+			string error = null;
+			if (name == "") error = nick1;
+			else if (name.Length > 20) error = nick2;
+			else if (name.IndexOfAny(new char[] { '<', '>', '|' }) >= 0) error = nick3;
+			else if (System.Text.RegularExpressions.Regex.IsMatch(name, "^[0-9]+$")) error = nick4;
+			else
+			{
+				foreach (string line in File.ReadAllLines(@".\data\users.txt"))
+				{
+					if (line.Contains("<string>") && line.Split(new string[] { "<string>" }, StringSplitOptions.None)[2].ToLower() == name.ToLower()) error = nickalready;
+				}
+			}
+			if (error != null) SendMessage(error, source);
+			return error != null;
+		}
+
+		/// <summary>
+		/// Уин пользователя по его ID, или 0, если такого нет.
+		/// </summary>
+		int TargetUin(string id)
+		{
+			int number;
+			return int.TryParse(id, out number) ? ConvertBase.IDToUIN(number) : 0;
+		}
+
+		/// <summary>
+		/// Подставляет в сообщение данные комнаты.
+		/// </summary>
+		string RoomWord(string text, string id)
+		{
+			string[] room = ModuleAPI.getRoom(Convert.ToInt32(id));
+			return text.Replace("<room:id>", id).Replace("<room:name>", room[0]).Replace("<room:description>", room[1]);
+		}
+
+		/// <summary>
+		/// Список комнат из rooms.txt.
+		/// </summary>
+		string RoomList()
+		{
+			string result = roomlist;
+			foreach (string line in File.ReadAllLines(@".\data\rooms.txt"))
+			{
+				if (line.Contains("<string>")) result += "\n" + RoomWord(roomlistline, line.Split(new string[] { "<string>" }, StringSplitOptions.None)[2]);
+			}
+			return result;
 		}
 
 		/// <summary>
