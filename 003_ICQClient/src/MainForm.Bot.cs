@@ -121,9 +121,152 @@ namespace ICQClient
 					SendMessage(RoomList(), source);
 					return;
 				}
-				if (command == exit[i].ToLower() || command == online[i].ToLower() || command == allonline[i].ToLower() || command == room1[i].ToLower() || command == wear[i].ToLower() || command == croom[i].ToLower())
+				if (command == exit[i].ToLower() || command == online[i].ToLower() || command == allonline[i].ToLower() || command == room1[i].ToLower() || command == wear[i].ToLower() || command == croom[i].ToLower() || command == pm[i].ToLower() || command == topicroom[i].ToLower())
 				{
 					if (room == null) { SendMessage(UserWord(requestauth, uin), source); return; }
+				}
+				int need = command == kicked[i].ToLower() || command == topicroom[i].ToLower() ? 1 : command == delivery[i].ToLower() || command == ban[i].ToLower() || command == access[i].ToLower() || command == deleteroom[i].ToLower() || command == restart[i].ToLower() ? 2 : 0;
+				if (Convert.ToInt32(user[1]) < need)
+				{
+					SendMessage(UserWord(ignore, uin), source);
+					return;
+				}
+				string[] parts = param.Split(new char[] { ' ' }, 2);
+				string rest = parts.Length > 1 ? parts[1].Trim() : "";
+				int other = TargetUin(parts[0]), number;
+				if (command == pm[i].ToLower() || command == toadmin[i].ToLower())
+				{
+					bool ls = command == pm[i].ToLower();
+					if ((ls ? rest : param) == "") SendMessage(entertextls, source);
+					else if (ls && other == 0) SendMessage(usernotextis, source);
+					else
+					{
+						if (ls) SendMessage(UserWord(lstitle, uin).Replace("<message:text>", rest), Convert.ToString(other));
+						else
+						{
+							File.AppendAllText(@".\data\complaints.txt", source + "<string>" + param.Replace("\r", "").Replace("\n", "<line:new>") + "\r\n");
+							listView3.Items.Add(source).SubItems.Add(param.Replace("\r", "").Replace("\n", "<line:new>"));
+						}
+						SendMessage(UserWord(lssended, uin), source);
+					}
+					return;
+				}
+				if (command == invite[i].ToLower())
+				{
+					if (!int.TryParse(param, out number)) SendMessage(errorid, source);
+					else
+					{
+						SendMessage(UserWord(invidationtext, uin), param);
+						SendMessage(UserWord(invitationok, uin), source);
+					}
+					return;
+				}
+				if (command == status[i].ToLower())
+				{
+					ModuleAPI.giveUser("STATUS", param, uin);
+					SendMessage(UserWord(thankchangeinfo, uin), source);
+					return;
+				}
+				if (command == delivery[i].ToLower())
+				{
+					foreach (string line in File.ReadAllLines(@".\data\users.txt"))
+					{
+						string to = line.Split(new string[] { "<string>" }, StringSplitOptions.None)[0];
+						if (line.Contains("<string>") && to != source) SendMessage(param, to);
+					}
+					SendMessage(UserWord(lssended, uin), source);
+					return;
+				}
+				if (command == kicked[i].ToLower() || command == ban[i].ToLower() || command == access[i].ToLower())
+				{
+					string troom = UserRoom(other);
+					if (other == 0) SendMessage(usernotextis, source);
+					else if (command == kicked[i].ToLower())
+					{
+						if (troom == null) { SendMessage(UserWord(usernotauth, other), source); return; }
+						MessageToRoom(other, troom, RoomWord(UserWord(userkikedofchat, other), troom));
+						DeleteUserOnline(other);
+						SendMessage(UserWord(getofchat, other), Convert.ToString(other));
+						SendMessage(UserWord(userkiked, other), source);
+					}
+					else if (command == ban[i].ToLower())
+					{
+						ModuleAPI.giveUser("GROOP", "-1", other);
+						if (troom != null) DeleteUserOnline(other);
+						SendMessage(UserWord(youban, other), Convert.ToString(other));
+						SendMessage(UserWord(userban, other), source);
+					}
+					else if (!int.TryParse(rest, out number) || number < -1 || number > 2) SendMessage(groopnotexists, source);
+					else if (ModuleAPI.getUser(other)[1] == rest) SendMessage(UserWord(useralreadygroop, other), source);
+					else
+					{
+						ModuleAPI.giveUser("GROOP", rest, other);
+						SendMessage(UserWord(yourchangegroop, other), Convert.ToString(other));
+						SendMessage(UserWord(changegroop, other), source);
+					}
+					return;
+				}
+				if (command == shop[i].ToLower() || command == house[i].ToLower())
+				{
+					string result = shophouses;
+					string[] found = null;
+					foreach (string line in File.ReadAllLines(@".\data\houses.txt"))
+					{
+						string[] h = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+						if (h.Length < 3) continue;
+						result += "\n" + HouseWord(shophousesline, h);
+						if (h[0] == param) found = h;
+					}
+					if (command == shop[i].ToLower()) SendMessage(result, source);
+					else if (!int.TryParse(param, out number)) SendMessage(errorid, source);
+					else if (found == null) SendMessage(housenotexists, source);
+					else if (user[9] == param) SendMessage(HouseWord(UserWord(housebuyedalready, uin), found), source);
+					else if (Convert.ToInt32(user[7]) < Convert.ToInt32(found[2])) SendMessage(HouseWord(UserWord(needmoremoney, uin), found), source);
+					else
+					{
+						ModuleAPI.giveUser("MONEY", Convert.ToString(Convert.ToInt32(user[7]) - Convert.ToInt32(found[2])), uin);
+						ModuleAPI.giveUser("HOUSE", param, uin);
+						SendMessage(HouseWord(UserWord(thankbuy, uin), found), source);
+					}
+					return;
+				}
+				if (command == givemoney[i].ToLower())
+				{
+					if (!int.TryParse(rest, out number) || number <= 0) SendMessage(errorid, source);
+					else if (other == 0) SendMessage(usernotextis, source);
+					else if (Convert.ToInt32(user[7]) < number) SendMessage(UserWord(needmoremoney, uin), source);
+					else
+					{
+						ModuleAPI.giveUser("MONEY", Convert.ToString(Convert.ToInt32(user[7]) - number), uin);
+						ModuleAPI.giveUser("MONEY", Convert.ToString(Convert.ToInt32(ModuleAPI.getUser(other)[7]) + number), other);
+						SendMessage(UserWord(yourinfo, uin), source);
+						SendMessage(UserWord(yourinfo, other), Convert.ToString(other));
+					}
+					return;
+				}
+				if (command == topicroom[i].ToLower())
+				{
+					ModuleAPI.giveRoom("DESCRIPTION", param, Convert.ToInt32(room));
+					MessageToRoom(0, room, RoomWord(UserWord(roomshow, uin), room));
+					return;
+				}
+				if (command == deleteroom[i].ToLower())
+				{
+					string[] old = int.TryParse(param, out number) ? ModuleAPI.getRoom(number) : new string[] { "unknown" };
+					if (old[0] == "unknown" || param == Convert.ToString(numericUpDown5.Value) || Users().Exists(t => t[1] == param)) SendMessage(errordeleteroom, source);
+					else
+					{
+						ReplaceInFile(@".\data\rooms.txt", string.Join("<string>", old) + "\r\n", null);
+						roomsget();
+						SendMessage(roomdeleted, source);
+					}
+					return;
+				}
+				if (command == restart[i].ToLower())
+				{
+					MessageToAll(0, chatrestarted);
+					foreach (string[] t in Users()) DeleteUserOnline(Convert.ToInt32(t[0]));
+					return;
 				}
 				if (command == exit[i].ToLower())
 				{
@@ -224,6 +367,14 @@ namespace ICQClient
 			}
 			if (error != null) SendMessage(error, source);
 			return error != null;
+		}
+
+		/// <summary>
+		/// Подставляет в сообщение данные дома из houses.txt.
+		/// </summary>
+		string HouseWord(string text, string[] house)
+		{
+			return text.Replace("<house:id>", house[0]).Replace("<house:name>", house[1]).Replace("<house:price>", house[2]);
 		}
 
 		/// <summary>
