@@ -51,6 +51,7 @@ public class WindowTests
 	public void StartWithDashSLogsInAtOnce()
 	{
 		using (Program p = new Program()) {
+			Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "plugins"));
 			ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ICQClient.exe") + " -s") { WorkingDirectory = p.Folder, UseShellExecute = false };
 			start.EnvironmentVariables["MONO_IOMAP"] = "all";
 			using (Process program = Process.Start(start)) {
