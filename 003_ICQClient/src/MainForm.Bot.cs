@@ -67,6 +67,8 @@ namespace ICQClient
 				SendMessage(UserWord(new string[] { yoursex, yourcity, thankchangeinfo }[step], uin), source);
 				return;
 			}
+			string[] parts = param.Split(new char[] { ' ' }, 2);
+			string rest = parts.Length > 1 ? parts[1].Trim() : "";
 			for (int i = 0; i < max; i++)
 			{
 				if (command == reg[i].ToLower())
@@ -131,12 +133,11 @@ namespace ICQClient
 					SendMessage(UserWord(ignore, uin), source);
 					return;
 				}
-				string[] parts = param.Split(new char[] { ' ' }, 2);
-				string rest = parts.Length > 1 ? parts[1].Trim() : "";
-				int other = TargetUin(parts[0]), number;
+				int number;
 				if (command == pm[i].ToLower() || command == toadmin[i].ToLower())
 				{
 					bool ls = command == pm[i].ToLower();
+					int other = TargetUin(parts[0]);
 					if ((ls ? rest : param) == "") SendMessage(entertextls, source);
 					else if (ls && other == 0) SendMessage(usernotextis, source);
 					else
@@ -144,8 +145,9 @@ namespace ICQClient
 						if (ls) SendMessage(UserWord(lstitle, uin).Replace("<message:text>", rest), Convert.ToString(other));
 						else
 						{
-							File.AppendAllText(@".\data\complaints.txt", source + "<string>" + param.Replace("\r", "").Replace("\n", "<line:new>") + "\r\n");
-							listView3.Items.Add(source).SubItems.Add(param.Replace("\r", "").Replace("\n", "<line:new>"));
+							string complaint = param.Replace("\r", "").Replace("\n", "<line:new>");
+							File.AppendAllText(@".\data\complaints.txt", source + "<string>" + complaint + "\r\n");
+							listView3.Items.Add(source).SubItems.Add(complaint);
 						}
 						SendMessage(UserWord(lssended, uin), source);
 					}
@@ -179,6 +181,7 @@ namespace ICQClient
 				}
 				if (command == kicked[i].ToLower() || command == ban[i].ToLower() || command == access[i].ToLower())
 				{
+					int other = TargetUin(parts[0]);
 					string troom = UserRoom(other);
 					if (other == 0) SendMessage(usernotextis, source);
 					else if (command == kicked[i].ToLower())
@@ -232,6 +235,7 @@ namespace ICQClient
 				}
 				if (command == givemoney[i].ToLower())
 				{
+					int other = TargetUin(parts[0]);
 					if (!int.TryParse(rest, out number) || number <= 0) SendMessage(errorid, source);
 					else if (other == 0) SendMessage(usernotextis, source);
 					else if (Convert.ToInt32(user[7]) < number) SendMessage(UserWord(needmoremoney, uin), source);

@@ -273,7 +273,7 @@ namespace ICQClient
             {
                 time = 0;
                 if (radioButton2.Checked) itemi = new Random().Next(advertising.Length);
-                MessageToAll(0, RegularWord(advertising[itemi % advertising.Length]));
+                MessageToAll(0, RegularWord(advertising[itemi]));
                 itemi = (itemi + 1) % advertising.Length;
             }
         }
