@@ -20,21 +20,17 @@ namespace Cynovo.NOscar
 		void ServerReady(object sender, SnacEventArgs e)
 		{
 			Connection.SnacReceived -= ServerReady;
-			ServerReadySnac ready = e.Snac as ServerReadySnac;
-			if (ready == null) {
-				OnError(e);
+			ServerReadySnac ready = Reply<ServerReadySnac>(e);
+			if (ready == null)
 				return;
-			}
 			SendSnac(new ClientVersionsSnac(ProtocolNegotiationSequence.GetFamilyVersions(ready.Families)), ServerVersions);
 		}
 		
 		void ServerVersions(object sender, SnacEventArgs e)
 		{
-			ServerVersionsSnac snac = e.Snac as ServerVersionsSnac;
-			if (snac == null) {
-				OnError(e);
+			ServerVersionsSnac snac = Reply<ServerVersionsSnac>(e);
+			if (snac == null)
 				return;
-			}
 			Connection.Data.ServerVersions = snac.Versions;
 			pending = 5;
 			SendSnac(new RateInfoRequestSnac(), RateInfo);
@@ -46,11 +42,9 @@ namespace Cynovo.NOscar
 		
 		void RateInfo(object sender, SnacEventArgs e)
 		{
-			RateInfoSnac snac = e.Snac as RateInfoSnac;
-			if (snac == null) {
-				OnError(e);
+			RateInfoSnac snac = Reply<RateInfoSnac>(e);
+			if (snac == null)
 				return;
-			}
 			Connection.Data.RateInfoBlocks = snac.InfoBlocks;
 			Connection.Data.RateCommandsBlocks = snac.CommandsBlocks;
 			ushort[] classes = new ushort[snac.InfoBlocks.Length];
@@ -62,22 +56,18 @@ namespace Cynovo.NOscar
 		
 		void LocationRights(object sender, SnacEventArgs e)
 		{
-			LocationRightsSnac snac = e.Snac as LocationRightsSnac;
-			if (snac == null) {
-				OnError(e);
+			LocationRightsSnac snac = Reply<LocationRightsSnac>(e);
+			if (snac == null)
 				return;
-			}
 			Connection.Data.MaxLocationInfoLength = snac.MaxInfoLength;
 			Answered(e);
 		}
 		
 		void IcbmParameters(object sender, SnacEventArgs e)
 		{
-			IcbmParameterInfoSnac snac = e.Snac as IcbmParameterInfoSnac;
-			if (snac == null) {
-				OnError(e);
+			IcbmParameterInfoSnac snac = Reply<IcbmParameterInfoSnac>(e);
+			if (snac == null)
 				return;
-			}
 			Connection.Data.IcbmParameterInfo = snac.ParameterInfo;
 			Connection.Send(new IcbmSetParameterInfoSnac(snac.ParameterInfo));
 			Answered(e);
@@ -85,22 +75,28 @@ namespace Cynovo.NOscar
 		
 		void SsiRights(object sender, SnacEventArgs e)
 		{
-			if (!(e.Snac is SsiRightsSnac)) {
-				OnError(e);
-				return;
-			}
-			Answered(e);
+			if (Reply<SsiRightsSnac>(e) != null)
+				Answered(e);
 		}
 		
 		void SsiData(object sender, SnacEventArgs e)
 		{
-			SsiDataSnac snac = e.Snac as SsiDataSnac;
-			if (snac == null) {
-				OnError(e);
+			SsiDataSnac snac = Reply<SsiDataSnac>(e);
+			if (snac == null)
 				return;
-			}
 			Connection.Data.SsiManager.Load(Connection, snac.Items);
 			Answered(e);
+		}
+		
+		/// <summary>
+		/// The reply as the SNAC type asked for; any other ends the sequence with an error.
+		/// </summary>
+		T Reply<T>(SnacEventArgs e) where T : Snac
+		{
+			T snac = e.Snac as T;
+			if (snac == null)
+				OnError(e);
+			return snac;
 		}
 		
 		void Answered(EventArgs e)
