@@ -8,20 +8,10 @@ using Xunit;
 /// <summary>The chat bot's commands, sent by simulated users through the OSCAR stand-in.</summary>
 public class BotTests
 {
-	static void Users(string folder)
-	{
-		File.AppendAllText(Path.Combine(folder, "data", "users.txt"),
-			"200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>50<string>unknown<string>0\r\n" +
-			"200003<string>0<string>Boris<string>3<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n" +
-			"200004<string>-1<string>Spammer<string>4<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n");
-	}
-
-	static string UsersFile(Program p) { return File.ReadAllText(Path.Combine(p.Folder, "data", "users.txt")); }
-
 	[Fact]
 	public void UnknownSenderRegistersWithACheckedNick()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1");
 			p.Say("300001", "привет");
 			Assert.StartsWith("Вы не зарегистрированы", p.Reply("300001"));
@@ -33,7 +23,7 @@ public class BotTests
 			Assert.Equal("Спасибо за регистрацию, Вася! Ваш ID: 5", p.Reply("300001"));
 			Assert.StartsWith("Расскажите о себе: !cinfo", p.Reply("300001"));
 			Assert.Equal("В чате новый участник: Вася.", p.Reply("200002"));
-			Assert.Contains("300001<string>0<string>Вася<string>5<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n", UsersFile(p));
+			Assert.Contains("300001<string>0<string>Вася<string>5<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n", p.Data("users.txt"));
 			Assert.Equal("Вася - 300001 [0]", Ui.Run(() => p.Get<ListView>("listView2").Items["300001"].Text));
 			p.Say("300001", "!reg Петя");
 			Assert.Equal("Вы уже зарегистрированы.", p.Reply("300001"));
@@ -43,7 +33,7 @@ public class BotTests
 	[Fact]
 	public void BannedUserOnlyHearsThatHeIsBanned()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200004", "!enter");
 			Assert.Equal("Вы забанены.", p.Reply("200004"));
@@ -55,7 +45,7 @@ public class BotTests
 	[Fact]
 	public void EnterPutsTheUserInTheDefaultRoomOrLetsHimChoose()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200003|1");
 			p.Say("200002", "!вход");
 			Assert.Equal("Вы вошли в чат, Anna. Вы в комнате 1 «Общая». Выход из чата: !exit", p.Reply("200002"));
@@ -73,7 +63,7 @@ public class BotTests
 	[Fact]
 	public void ExitLeavesTheChat()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1");
 			p.Say("200001", "!exit");
 			Assert.Equal("Вы не в чате. Войти: !enter", p.Reply("200001"));
@@ -87,7 +77,7 @@ public class BotTests
 	[Fact]
 	public void HelpAndNewsComeFromTheirFiles()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!help");
 			Assert.Contains("!enter — войти в чат, !exit — выйти.", p.Reply("200002"));
@@ -102,21 +92,21 @@ public class BotTests
 	[Fact]
 	public void InfoShowsACardByIdAndMinfoTheOwnOne()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!info 3");
 			Assert.StartsWith("Анкета: ник Boris, ID 3,", p.Reply("200002"));
 			p.Say("200002", "!info 77");
 			Assert.Equal("Такого пользователя нет.", p.Reply("200002"));
 			p.Say("200002", "!minfo");
-			Assert.StartsWith("Ваша анкета: ник Anna, ID 2, имя unknown, пол unknown, город unknown, деньги 50", p.Reply("200002"));
+			Assert.StartsWith("Ваша анкета: ник Anna, ID 2, имя unknown, пол unknown, город unknown, деньги 60", p.Reply("200002"));
 		}
 	}
 
 	[Fact]
 	public void CinfoAsksNameSexAndCity()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!анкета");
 			Assert.Equal("Как вас зовут?", p.Reply("200002"));
@@ -126,14 +116,14 @@ public class BotTests
 			Assert.Equal("Ваш город?", p.Reply("200002"));
 			p.Say("200002", "Омск");
 			Assert.Equal("Спасибо, данные сохранены.", p.Reply("200002"));
-			Assert.Contains("200002<string>0<string>Anna<string>2<string>Анна<string>!help<string>Омск<string>", UsersFile(p));
+			Assert.Contains("200002<string>0<string>Anna<string>2<string>Анна<string>!help<string>Омск<string>", p.Data("users.txt"));
 		}
 	}
 
 	[Fact]
 	public void NickIsCheckedChangedAndAnnounced()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1");
 			p.Say("200002", "!nick a<b");
 			Assert.Equal("Ник не может содержать символы <, > и |.", p.Reply("200002"));
@@ -149,7 +139,7 @@ public class BotTests
 	[Fact]
 	public void OnlineListsTheRoomAndAllonlineTheChat()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|2");
 			p.Say("200002", "!online");
 			Assert.Equal("В комнате:\nAnna (ID 2)", p.Reply("200002"));
@@ -163,7 +153,7 @@ public class BotTests
 	[Fact]
 	public void RoomsListsEveryRoom()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!rooms");
 			Assert.Equal("Комнаты:\n1 — Общая: Общение на любые темы\n2 — Модераторская: Для модераторов\n3 — Закрытая: Вход по приглашению", p.Reply("200002"));
@@ -173,7 +163,7 @@ public class BotTests
 	[Fact]
 	public void RoomAndWhereShowWhereSomeoneIs()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|2");
 			p.Say("200002", "!room");
 			Assert.Equal("Anna в комнате 1 «Общая»: Общение на любые темы", p.Reply("200002"));
@@ -189,7 +179,7 @@ public class BotTests
 	[Fact]
 	public void CroomMovesWhereTheGroupAndTheDoorAllow()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200001|1", "200002|1", "200003|3");
 			p.Say("200002", "!croom 9");
 			Assert.Equal("Такой комнаты нет.", p.Reply("200002"));
@@ -211,7 +201,7 @@ public class BotTests
 	[Fact]
 	public void ChatIsCutMaskedAndSentToTheOthersInTheRoom()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1", "200001|2");
 			p.Say("200002", "Привет, Дурак!");
 			Assert.Equal("Anna: Привет, *****!", p.Reply("200003"));
@@ -227,7 +217,7 @@ public class BotTests
 	[Fact]
 	public void RightQuizAnswerIsRewardedAndTheNextQuestionAsked()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1");
 			p.Click("timer2_Tick");
 			p.Reply("200002", "Вопрос");
@@ -236,7 +226,7 @@ public class BotTests
 			p.Say("200002", answer.ToUpper());
 			Assert.StartsWith("Anna ответил(а) на вопрос", p.Reply("200003", "ответил"));
 			Assert.EndsWith(answer + ". Бонус: 100", p.Reply("200002", "ответил"));
-			Assert.Contains("200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>150<string>", UsersFile(p));
+			Assert.Contains("200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>160<string>", p.Data("users.txt"));
 			Assert.Contains("Бонус: 100", p.Reply("200003", "Вопрос"));
 		}
 	}

@@ -8,19 +8,10 @@ using Xunit;
 /// <summary>Private messages, moderation, the shop and the other commands; 200001 is the administrator.</summary>
 public class BotTests2
 {
-	static void Users(string folder)
-	{
-		File.AppendAllText(Path.Combine(folder, "data", "users.txt"),
-			"200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>60<string>unknown<string>0\r\n" +
-			"200003<string>1<string>Boris<string>3<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n");
-	}
-
-	static string Data(Program p, string file) { return File.ReadAllText(Path.Combine(p.Folder, "data", file)); }
-
 	[Fact]
 	public void PmGoesToTheUserWithTheSendersName()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|2");
 			p.Say("200002", "!pm 3");
 			Assert.Equal("Введите текст сообщения.", p.Reply("200002"));
@@ -33,7 +24,7 @@ public class BotTests2
 	[Fact]
 	public void InviteWritesToAnyUin()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "300009|1");
 			p.Say("200002", "!invite abc");
 			Assert.Equal("Неверное число.", p.Reply("200002"));
@@ -46,7 +37,7 @@ public class BotTests2
 	[Fact]
 	public void KickNeedsAModerator()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1", "200001|1");
 			p.Say("200002", "!kick 3");
 			Assert.Equal("У вас нет прав на эту команду.", p.Reply("200002"));
@@ -61,18 +52,18 @@ public class BotTests2
 	[Fact]
 	public void StatusIsSaved()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!status на работе");
 			Assert.Equal("Спасибо, данные сохранены.", p.Reply("200002"));
-			Assert.Contains("<string>60<string>на работе<string>0", Data(p, "users.txt"));
+			Assert.Contains("<string>60<string>на работе<string>0", p.Data("users.txt"));
 		}
 	}
 
 	[Fact]
 	public void DeliveryReachesEveryRegisteredUser()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1");
 			p.Say("200003", "!delivery Всем!");
 			Assert.Equal("У вас нет прав на эту команду.", p.Reply("200003"));
@@ -86,14 +77,14 @@ public class BotTests2
 	[Fact]
 	public void BanTakesTheUserOutForGood()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200001|1");
 			p.Say("200001", "!ban 9");
 			Assert.Equal("Такого пользователя нет.", p.Reply("200001"));
 			p.Say("200001", "!ban 2");
 			Assert.Equal("Вы забанены.", p.Reply("200002", "забанены"));
 			Assert.Equal("Пользователь Anna забанен.", p.Reply("200001"));
-			Assert.Contains("200002<string>-1<string>Anna", Data(p, "users.txt"));
+			Assert.Contains("200002<string>-1<string>Anna", p.Data("users.txt"));
 			p.Say("200002", "!help");
 			Assert.Equal("Вы забанены.", p.Reply("200002", "забанены"));
 		}
@@ -102,7 +93,7 @@ public class BotTests2
 	[Fact]
 	public void AccessChangesTheGroup()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200001|1");
 			p.Say("200001", "!access 2 5");
 			Assert.Equal("Такой группы нет.", p.Reply("200001"));
@@ -117,7 +108,7 @@ public class BotTests2
 	[Fact]
 	public void ShopSellsHousesForMoney()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!shop");
 			Assert.Equal("Дома в продаже:\n1 — Шалаш, цена 50\n2 — Дом, цена 500\n3 — Замок, цена 5000", p.Reply("200002"));
@@ -131,14 +122,14 @@ public class BotTests2
 			Assert.Equal("Поздравляем с покупкой: Шалаш!", p.Reply("200002"));
 			p.Say("200002", "!дом 1");
 			Assert.Equal("У вас уже есть этот дом.", p.Reply("200002"));
-			Assert.Contains("200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>10<string>unknown<string>1", Data(p, "users.txt"));
+			Assert.Contains("200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>10<string>unknown<string>1", p.Data("users.txt"));
 		}
 	}
 
 	[Fact]
 	public void GivemoneyMovesMoney()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200003|2");
 			p.Say("200002", "!give 3 -5");
 			Assert.Equal("Неверное число.", p.Reply("200002"));
@@ -153,13 +144,13 @@ public class BotTests2
 	[Fact]
 	public void ToadminFilesAComplaint()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online();
 			p.Say("200002", "!toadmin");
 			Assert.Equal("Введите текст сообщения.", p.Reply("200002"));
 			p.Say("200002", "!жалоба Boris\nгрубит");
 			Assert.Equal("Сообщение отправлено.", p.Reply("200002"));
-			Assert.Equal("200002<string>Boris<line:new>грубит\r\n", Data(p, "complaints.txt"));
+			Assert.Equal("200002<string>Boris<line:new>грубит\r\n", p.Data("complaints.txt"));
 			Assert.Equal("Boris<line:new>грубит", Ui.Run(() => p.Get<ListView>("listView3").Items[0].SubItems[1].Text));
 		}
 	}
@@ -167,27 +158,27 @@ public class BotTests2
 	[Fact]
 	public void TopicroomSetsTheRoomsDescription()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|1");
 			p.Say("200002", "!topic Новая тема");
 			Assert.Equal("У вас нет прав на эту команду.", p.Reply("200002"));
 			p.Say("200003", "!тема Новая тема");
 			Assert.Equal("Boris в комнате 1 «Общая»: Новая тема", p.Reply("200002"));
 			Assert.Equal("Boris в комнате 1 «Общая»: Новая тема", p.Reply("200003"));
-			Assert.StartsWith("Общая<string>Новая тема<string>1", Data(p, "rooms.txt"));
+			Assert.StartsWith("Общая<string>Новая тема<string>1", p.Data("rooms.txt"));
 		}
 	}
 
 	[Fact]
 	public void DeleteroomRemovesAnEmptyRoom()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|2");
 			p.Say("200001", "!deleteroom 2");
 			Assert.Equal("Эту комнату нельзя удалить.", p.Reply("200001"));
 			p.Say("200001", "!deleteroom 3");
 			Assert.Equal("Комната удалена.", p.Reply("200001"));
-			Assert.DoesNotContain("Закрытая", Data(p, "rooms.txt"));
+			Assert.DoesNotContain("Закрытая", p.Data("rooms.txt"));
 			Assert.Equal(2, Ui.Run(() => p.Get<ComboBox>("comboBox1").Items.Count));
 		}
 	}
@@ -195,7 +186,7 @@ public class BotTests2
 	[Fact]
 	public void RestartTakesEveryoneOutOfTheChat()
 	{
-		using (Program p = new Program(Users)) {
+		using (Program p = new Program(Program.Users)) {
 			p.Online("200002|1", "200003|2");
 			p.Say("200002", "!restart");
 			Assert.Equal("У вас нет прав на эту команду.", p.Reply("200002"));

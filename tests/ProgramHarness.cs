@@ -67,6 +67,21 @@ sealed class Program : IDisposable
 		Form = Ui.Run(() => { MainForm form = new MainForm(); form.Show(); return form; });
 	}
 
+	/// <summary>Registered users beside the shipped administrator 200001: Anna, the moderator Boris and a banned user.</summary>
+	public static void Users(string folder)
+	{
+		File.AppendAllText(Path.Combine(folder, "data", "users.txt"),
+			"200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>60<string>unknown<string>0\r\n" +
+			"200003<string>1<string>Boris<string>3<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n" +
+			"200004<string>-1<string>Spammer<string>4<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n");
+	}
+
+	/// <summary>A data file as the window left it.</summary>
+	public string Data(string file)
+	{
+		return File.ReadAllText(Path.Combine(Folder, "data", file));
+	}
+
 	public T Get<T>(string name)
 	{
 		return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(Form);

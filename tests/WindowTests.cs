@@ -25,9 +25,7 @@ public class WindowTests
 {
 	static void Users(string folder)
 	{
-		File.AppendAllText(Path.Combine(folder, "data", "users.txt"),
-			"200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>50<string>unknown<string>0\r\n" +
-			"200003<string>0<string>Boris<string>3<string>unknown<string>unknown<string>unknown<string>0<string>unknown<string>0\r\n");
+		Program.Users(folder);
 		File.WriteAllText(Path.Combine(folder, "data", "complaints.txt"), "200002<string>Спам<line:new>в комнате\r\n");
 	}
 
@@ -42,7 +40,7 @@ public class WindowTests
 			Assert.True(Ui.Run(() => p.Get<CheckBox>("checkBox5").Checked));
 			Assert.Equal(new[] { "Общая (1)", "Модераторская (2)", "Закрытая (3)" }, Ui.Run(() => p.Get<ComboBox>("comboBox1").Items.Cast<object>().Select(o => o.ToString()).ToArray()));
 			Assert.Equal("200002", Ui.Run(() => p.Get<ListView>("listView3").Items[0].Text));
-			Assert.Equal(new[] { "200001:Admin - 200001 [0]", "200002:Anna - 200002 [0]", "200003:Boris - 200003 [0]" },
+			Assert.Equal(new[] { "200001:Admin - 200001 [0]", "200002:Anna - 200002 [0]", "200003:Boris - 200003 [0]", "200004:Spammer - 200004 [0]" },
 				Ui.Run(() => p.Get<ListView>("listView2").Items.Cast<ListViewItem>().Select(i => i.Name + ":" + i.Text).ToArray()));
 		}
 	}
@@ -112,7 +110,7 @@ public class WindowTests
 			Assert.Equal("Сообщение от администратора:\nСпасибо, разберёмся", p.Reply("200002"));
 
 			p.Click("button2_Click");
-			Assert.Equal("", File.ReadAllText(Path.Combine(p.Folder, "data", "complaints.txt")));
+			Assert.Equal("", p.Data("complaints.txt"));
 			Assert.Equal(0, Ui.Run(() => p.Get<ListView>("listView3").Items.Count));
 		}
 	}
