@@ -227,7 +227,9 @@ public class BotTests
 			Assert.StartsWith("Anna ответил(а) на вопрос", p.Reply("200003", "ответил"));
 			Assert.EndsWith(answer + ". Бонус: 100", p.Reply("200002", "ответил"));
 			Assert.Contains("200002<string>0<string>Anna<string>2<string>unknown<string>unknown<string>unknown<string>160<string>", p.Data("users.txt"));
-			Assert.Contains("Бонус: 100", p.Reply("200003", "Вопрос"));
+			string next = p.Reply("200003", "Вопрос");
+			answer = Ui.Run(() => p.Get<List<string[]>>("quiz")[0][2]);
+			Assert.Contains("Подсказка: " + answer[0] + new string('*', answer.Length - 1) + " Бонус: 100", next);
 		}
 	}
 }

@@ -192,15 +192,16 @@ public class WindowTests
 	{
 		using (Program p = new Program(Users)) {
 			p.Online("200002|1", "200003|2");
-			p.Click("timer2_Tick");
-			string question = p.Reply("200002", "Вопрос");
-			Assert.Contains("Бонус: 100", question);
+			p.Click("button11_Click"); // before the quiz timer has ticked
+			Assert.Contains("Бонус: 100", p.Reply("200002", "Вопрос"));
 			p.Click("timer2_Tick");
 			string hint = p.Reply("200002", "Вопрос");
 			Assert.Contains("Бонус: 90", hint);
 			Assert.Equal(2, hint.Substring(hint.IndexOf("Подсказка: ") + 11).TakeWhile(c => c != ' ').Count(c => c != '*'));
 			p.Click("button11_Click");
-			Assert.Contains("Бонус: 100", p.Reply("200002", "Вопрос"));
+			string question = p.Reply("200002", "Вопрос");
+			string answer = Ui.Run(() => p.Get<System.Collections.Generic.List<string[]>>("quiz")[0][2]);
+			Assert.Contains("Подсказка: " + answer[0] + new string('*', answer.Length - 1) + " Бонус: 100", question);
 			Assert.Empty(p.Rest("200003"));
 		}
 	}

@@ -141,9 +141,9 @@ namespace ICQClient
 			numericUpDown1 = Number(tabPage6, label15 = new Label(), "Бонус за ответ:", 160, 0, 100000);
 			numericUpDown6 = Number(tabPage6, label29 = new Label(), "Минус за подсказку:", 190, 0, 100000);
 			numericUpDown8 = Number(tabPage6, label8 = new Label(), "Реклама каждые (мин.):", 220, 1, 1440);
-			checkBox6 = Place(tabPage6, new CheckBox(), 340, 220, 100, 24, "Реклама");
-			radioButton1 = Place(tabPage6, new RadioButton { Checked = true }, 440, 220, 90, 24, "По порядку");
-			radioButton2 = Place(tabPage6, new RadioButton(), 530, 220, 90, 24, "Случайно");
+			checkBox6 = Place(tabPage6, new CheckBox(), 340, 220, 90, 24, "Реклама");
+			radioButton1 = Place(tabPage6, new RadioButton { Checked = true }, 430, 220, 110, 24, "По порядку");
+			radioButton2 = Place(tabPage6, new RadioButton(), 540, 220, 80, 24, "Случайно");
 
 			// Плагины
 			listView1 = Place(tabPage4, new ListView { View = View.Details, Dock = DockStyle.Fill }, 0, 0, 100, 100);

@@ -122,7 +122,7 @@ namespace ICQClient
 
         void button11_Click(object sender, EventArgs e)
         {
-            timer2.Enabled = true; quizupdate(0);
+            timer2.Enabled = true; quiz.Clear(); timer2_Tick(null, null);
         }
 
         void checkBox5_CheckedChanged(object sender, EventArgs e)
