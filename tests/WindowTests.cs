@@ -18,6 +18,8 @@ public class EchoPlugin : Interface.IPlugin
 	{
 		if (text.StartsWith("echo "))
 			result.Message(uin, text.Substring(5));
+		if (text == "fail")
+			throw new InvalidOperationException("plug-in error");
 	}
 }
 
@@ -140,6 +142,12 @@ public class WindowTests
 				p.Login();
 				p.Say("200002", "echo раз-два");
 				Assert.Equal("раз-два", p.Reply("200002", "раз-два"));
+				Ui.Run(() => p.Get<TextBox>("packetViewTextBox").Clear());
+				p.Say("200002", "fail");
+				Helpers.WaitFor(() => p.Text("packetViewTextBox").Contains("State changed to Active"));
+				Assert.Equal("В сети", p.Text("label23"));
+				p.Say("200002", "echo снова");
+				Assert.Equal("снова", p.Reply("200002", "снова"));
 			}
 		} finally {
 			File.Delete(plugin);
@@ -219,8 +227,13 @@ public class WindowTests
 			Assert.False(Ui.Run(() => p.Get<ToolStripMenuItem>("включитьtoolStripMenuItem3").Enabled));
 			p.Click("отключитьЧатToolStripMenuItem_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "Не в сети");
+			p.Click("включитьtoolStripMenuItem3_Click");
+			Helpers.WaitFor(() => p.Text("label23") == "В сети");
+			NotifyIcon icon = p.Get<NotifyIcon>("notifyIcon1");
 			p.Click("выходToolStripMenuItem_Click");
 			Assert.True(Ui.Run(() => p.Form.IsDisposed));
+			Assert.False(icon.Visible);
+			Helpers.WaitFor(() => !p.Icq.Deliver("200002", Program.Bot, ""));
 		}
 	}
 

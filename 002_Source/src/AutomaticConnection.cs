@@ -58,7 +58,7 @@ namespace Cynovo.NOscar
 					if (!abortFlag) Thread.Sleep(7500); // sleep 7.5 seconds
 				}
 			} catch (Exception exception) {
-				if (handler != null) handler(this, new ThreadExceptionEventArgs(exception));
+				if (handler != null && !abortFlag) handler(this, new ThreadExceptionEventArgs(exception)); // after Close() it is the closing, not an error
 			} finally {
 				abortFlag = false;
 				if (connection != null) {

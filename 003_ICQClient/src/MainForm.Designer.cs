@@ -11,7 +11,12 @@ namespace ICQClient
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
+			{
+				notifyIcon1.Visible = false;
+				if (connection != null)
+					connection.Close();
 				components.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

@@ -324,7 +324,7 @@ namespace ICQClient
 		
 		public void NotifyIcon(int timeout, string title, string text, ToolTipIcon icon)
 		{
-			notifyIcon1.ShowBalloonTip(timeout, title, text, icon);
+			this.BeginInvoke(new NotifyIconDelegate(notifyIcon1.ShowBalloonTip), timeout, title, text, icon);
 		}
 		
     		
@@ -504,6 +504,7 @@ namespace ICQClient
 			
 
 			InitializeComponent();
+			CreateHandle(); // потоки соединения и обновлений обращаются к окну через Invoke и BeginInvoke
 
 			Load();
 

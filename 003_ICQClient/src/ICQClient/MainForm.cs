@@ -44,16 +44,16 @@ namespace ICQClient
                 Int32 version = Convert.ToInt32(myWebClient.DownloadString("http://updates.example/version.txt"));
                 if (version <= 6)
                 {
-                	notifyIcon1.ShowBalloonTip(25, "ICQChat Manager", "Новых обновлений не обнаружено", ToolTipIcon.Info);
+                	NotifyIcon(25, "ICQChat Manager", "Новых обновлений не обнаружено", ToolTipIcon.Info);
                 }
                 else
                 {
-                	notifyIcon1.ShowBalloonTip(25, "ICQChat Manager", "Доступно новое обновление, посетите официальный сайт программы", ToolTipIcon.Info);
+                	NotifyIcon(25, "ICQChat Manager", "Доступно новое обновление, посетите официальный сайт программы", ToolTipIcon.Info);
                 }
 
 			}
 			catch(Exception){
-				notifyIcon1.ShowBalloonTip(25, "ICQChat Manager", "Проверка обновлений недоступна", ToolTipIcon.Error);
+				NotifyIcon(25, "ICQChat Manager", "Проверка обновлений недоступна", ToolTipIcon.Error);
 			}
 		}
 		
@@ -69,8 +69,8 @@ namespace ICQClient
 		
 		void ErrorHandler(object sender, ThreadExceptionEventArgs e)
 		{
-			notifyIcon1.ShowBalloonTip(25, "Завершение работы", "При работе приложения возникла ошибка.\nЧат автоматически перезапущен.", ToolTipIcon.Error);
-			LoginButtonClick(null, null);
+			NotifyIcon(25, "Завершение работы", "При работе приложения возникла ошибка.\nЧат автоматически перезапущен.", ToolTipIcon.Error);
+			this.BeginInvoke(new EventHandler(LoginButtonClick), null, EventArgs.Empty);
 		}
 
 		void buttonactive(Button button, bool active)

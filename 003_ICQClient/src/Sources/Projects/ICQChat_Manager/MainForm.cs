@@ -352,5 +352,6 @@ namespace ICQClient
         private delegate void LabelDelegate(Label label, string text, Color color);
         private delegate void ToolStripMenuItemDelegate(ToolStripMenuItem item, bool active);
         private delegate void SnacDelegate(bool sending, Snac snac);
+        private delegate void NotifyIconDelegate(int timeout, string title, string text, ToolTipIcon icon);
     }
 }
