@@ -230,6 +230,11 @@ public class BotTests
 			string next = p.Reply("200003", "Вопрос");
 			answer = Ui.Run(() => p.Get<List<string[]>>("quiz")[0][2]);
 			Assert.Contains("Подсказка: " + answer[0] + new string('*', answer.Length - 1) + " Бонус: 100", next);
+			File.WriteAllText(Path.Combine(p.Folder, "data", "quiz.txt"), "1<string>Спутник Земли?<string>Луна\r\n"); // no line has the id the next question draws
+			p.Say("200002", answer);
+			p.Reply("200003", "ответил");
+			p.Say("200002", answer);
+			Assert.DoesNotContain(p.Rest("200003"), m => m.Contains("ответил"));
 		}
 	}
 }

@@ -211,6 +211,10 @@ public class WindowTests
 			string answer = Ui.Run(() => p.Get<System.Collections.Generic.List<string[]>>("quiz")[0][2]);
 			Assert.Contains("Подсказка: " + answer[0] + new string('*', answer.Length - 1) + " Бонус: 100", question);
 			Assert.Empty(p.Rest("200003"));
+			File.WriteAllText(Path.Combine(p.Folder, "data", "quiz.txt"), "1<string>Спутник Земли?<string>Луна\r\n"); // no line has the id the next question draws
+			for (int tick = 0; tick <= answer.Length; tick++)
+				p.Click("timer2_Tick");
+			p.Reply("200002", "Никто не ответил");
 		}
 	}
 

@@ -347,7 +347,7 @@ namespace ICQClient
 				{
 					quizsend(UserWord(answervalid, uin).Replace("<quiz:id>", quiz[i][1]).Replace("<quiz:question>", quiz[i][0]).Replace("<quiz:answer>", quiz[i][2]).Replace("<quiz:bonus>", quiz[i][4]), room);
 					ModuleAPI.giveUser("MONEY", Convert.ToString(Convert.ToInt32(user[7]) + Convert.ToInt32(quiz[i][4])), uin);
-					quiz[i][5] = "0";
+					quiz[i][2] = ""; quiz[i][3] = "*"; quiz[i][5] = "0"; quiz[i][0] = ""; quiz[i][1] = "";
 					quizupdate(i);
 				}
 			}

@@ -48,7 +48,7 @@ namespace ICQClient
 			            if (answernotget != "") { 
 				            quizsend( answernotget.Replace("<quiz:id>", quiz[i][1]).Replace("<quiz:question>", quiz[i][0]), quiz[i][7]);
 			            }
-			            quiz[i][2] = ""; quiz[i][3] = ""; quiz[i][5] = "0"; quiz[i][0] = ""; quiz[i][1] = "";
+			            quiz[i][2] = ""; quiz[i][3] = "*"; quiz[i][5] = "0"; quiz[i][0] = ""; quiz[i][1] = "";
                         quizupdate(i);
 		            }
 		            else
