@@ -8,7 +8,7 @@ using Xunit;
 
 public class LibraryTests : IDisposable
 {
-	readonly Server server = new Server(FlapConnection.DefaultPort, new[] { "100001:secret", "100002:other" });
+	readonly Server server = new Server(5190, new[] { "100001:secret", "100002:other" }); // the standard FLAP port
 
 	public LibraryTests() { server.Start(); }
 

@@ -248,7 +248,7 @@ namespace OscarServer
 
 		public static void Main(string[] args)
 		{
-			int port = FlapConnection.DefaultPort;
+			int port = 1590; // the port LoginButtonClick connects to
 			List<string> accounts = new List<string>();
 			foreach (string arg in args) {
 				if (arg.Contains(":"))

@@ -11,7 +11,7 @@ namespace Cynovo.NOscar
 		/// <summary>
 		/// Gets the default port for flap connections.
 		/// </summary>
-		public const int DefaultPort = 1590;
+		public const int DefaultPort = 5190;
 		
 		ConnectionState state = ConnectionState.Connected;
 		FlapReader reader;
