@@ -6,13 +6,13 @@ namespace API.ChatManager {
         public static int IDToUIN(int id)  {
             int result=0;
             string line;
-            string[] mainDan;
+            string[] fields;
             StreamReader file = new StreamReader(".\\data\\users.txt");
             while (((line = file.ReadLine()) != null)) {
                 {
-                    mainDan = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
-                    if (Convert.ToInt32(mainDan[3]) == id) {
-                        result = Convert.ToInt32(mainDan[0]);
+                    fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                    if (Convert.ToInt32(fields[3]) == id) {
+                        result = Convert.ToInt32(fields[0]);
                         break;
                     }
                 }

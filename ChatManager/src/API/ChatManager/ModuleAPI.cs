@@ -6,24 +6,24 @@ namespace API.ChatManager {
         public static string[] getUser(int uin) {
             string[] result = null;
             string line;
-            string[] mainDan;
+            string[] fields;
             result = new[] { "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown" };
             if (File.Exists(".\\data\\users.txt")) {
                 StreamReader file = new StreamReader(".\\data\\users.txt");
                 while (((line = file.ReadLine()) != null)) {
                     if (line.Contains("<string>")) {
-                        mainDan = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
-                        if (Convert.ToInt32(mainDan[0]) == uin) {
-                            result[0] = mainDan[0];
-                            result[1] = mainDan[1];
-                            result[2] = mainDan[2];
-                            result[3] = mainDan[3];
-                            result[4] = mainDan[4];
-                            result[5] = mainDan[5];
-                            result[6] = mainDan[6];
-                            result[7] = mainDan[7];
-                            result[8] = mainDan[8];
-                            result[9] = mainDan[9];
+                        fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                        if (Convert.ToInt32(fields[0]) == uin) {
+                            result[0] = fields[0];
+                            result[1] = fields[1];
+                            result[2] = fields[2];
+                            result[3] = fields[3];
+                            result[4] = fields[4];
+                            result[5] = fields[5];
+                            result[6] = fields[6];
+                            result[7] = fields[7];
+                            result[8] = fields[8];
+                            result[9] = fields[9];
                             break;
                         }
                     }
@@ -85,31 +85,31 @@ namespace API.ChatManager {
             } else {
                 newUser[9] = userInfo[9];
             }
-            StreamReader readFile1 =new StreamReader(".\\data\\users.txt");
-            string readFile = readFile1.ReadToEnd();
-            readFile1.Close();
-            readFile = readFile.Replace(userInfo[0] + "<string>" + userInfo[1] + "<string>" + userInfo[2] + "<string>" + userInfo[3] + "<string>" + userInfo[4] + "<string>" + userInfo[5] + "<string>" + userInfo[6] + "<string>" + userInfo[7] + "<string>" + userInfo[8] + "<string>" + userInfo[9], newUser[0] + "<string>" + newUser[1] + "<string>" + newUser[2] + "<string>" + newUser[3] + "<string>" + newUser[4] + "<string>" + newUser[5] + "<string>" + newUser[6] + "<string>" + newUser[7] + "<string>" + newUser[8] + "<string>" + newUser[9]);
-            StreamWriter writeFile = new StreamWriter(".\\data\\users.txt");
-            writeFile.Write(readFile);
-            writeFile.Close();
+            StreamReader reader =new StreamReader(".\\data\\users.txt");
+            string content = reader.ReadToEnd();
+            reader.Close();
+            content = content.Replace(userInfo[0] + "<string>" + userInfo[1] + "<string>" + userInfo[2] + "<string>" + userInfo[3] + "<string>" + userInfo[4] + "<string>" + userInfo[5] + "<string>" + userInfo[6] + "<string>" + userInfo[7] + "<string>" + userInfo[8] + "<string>" + userInfo[9], newUser[0] + "<string>" + newUser[1] + "<string>" + newUser[2] + "<string>" + newUser[3] + "<string>" + newUser[4] + "<string>" + newUser[5] + "<string>" + newUser[6] + "<string>" + newUser[7] + "<string>" + newUser[8] + "<string>" + newUser[9]);
+            StreamWriter writer = new StreamWriter(".\\data\\users.txt");
+            writer.Write(content);
+            writer.Close();
         }
         public static string[] getRoom(int id) {
             string[] result = null;
             string line;
-            string[] mainDan;
+            string[] fields;
             result = new[] { "unknown", "unknown", "unknown", "unknown", "unknown", "unknown" };
             if (File.Exists(".\\data\\rooms.txt")) {
                 StreamReader file = new StreamReader(".\\data\\rooms.txt");
                 while (((line = file.ReadLine()) != null)) {
                     if (line.Contains("<string>")) {
-                        mainDan = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
-                        if (Convert.ToInt32(mainDan[2]) == id) {
-                            result[0] = mainDan[0];
-                            result[1] = mainDan[1];
-                            result[2] = mainDan[2];
-                            result[3] = mainDan[3];
-                            result[4] = mainDan[4];
-                            result[5] = mainDan[5];
+                        fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                        if (Convert.ToInt32(fields[2]) == id) {
+                            result[0] = fields[0];
+                            result[1] = fields[1];
+                            result[2] = fields[2];
+                            result[3] = fields[3];
+                            result[4] = fields[4];
+                            result[5] = fields[5];
                             break;
                         }
                     }
@@ -151,13 +151,13 @@ namespace API.ChatManager {
             } else {
                 newRoom[5] = roomInfo[5];
             }
-            StreamReader readFile1 =new StreamReader(".\\data\\rooms.txt");
-            string readFile = readFile1.ReadToEnd();
-            readFile1.Close();
-            readFile = readFile.Replace(roomInfo[0] + "<string>" + roomInfo[1] + "<string>" + roomInfo[2] + "<string>" + roomInfo[3] + "<string>" + roomInfo[4] + "<string>" + roomInfo[5], newRoom[0] + "<string>" + newRoom[1] + "<string>" + newRoom[2] + "<string>" + newRoom[3] + "<string>" + newRoom[4] + "<string>"  + newRoom[5]);
-            StreamWriter writeFile = new StreamWriter(".\\data\\rooms.txt");
-            writeFile.Write(readFile);
-            writeFile.Close();
+            StreamReader reader =new StreamReader(".\\data\\rooms.txt");
+            string content = reader.ReadToEnd();
+            reader.Close();
+            content = content.Replace(roomInfo[0] + "<string>" + roomInfo[1] + "<string>" + roomInfo[2] + "<string>" + roomInfo[3] + "<string>" + roomInfo[4] + "<string>" + roomInfo[5], newRoom[0] + "<string>" + newRoom[1] + "<string>" + newRoom[2] + "<string>" + newRoom[3] + "<string>" + newRoom[4] + "<string>"  + newRoom[5]);
+            StreamWriter writer = new StreamWriter(".\\data\\rooms.txt");
+            writer.Write(content);
+            writer.Close();
         }
     }
 }
