@@ -38,7 +38,7 @@ public class BotTests
 			p.Say("200004", "!enter");
 			Assert.Equal("Вы забанены.", p.Reply("200004"));
 			Assert.Empty(p.Rest("200004"));
-			Assert.Null(Ui.Run(() => p.Get<List<string>>("listBox7").FirstOrDefault(u => u.StartsWith("200004"))));
+			Assert.Null(Ui.Run(() => p.Get<List<string>>("userRooms").FirstOrDefault(u => u.StartsWith("200004"))));
 		}
 	}
 
@@ -70,7 +70,7 @@ public class BotTests
 			p.Say("200002", "!выход");
 			Assert.Equal("Anna выходит из чата.", p.Reply("200003"));
 			Assert.Equal("Вы вышли из чата. До встречи, Anna!", p.Reply("200002"));
-			Assert.Equal(new[] { "200003|1" }, Ui.Run(() => p.Get<List<string>>("listBox7").ToArray()));
+			Assert.Equal(new[] { "200003|1" }, Ui.Run(() => p.Get<List<string>>("userRooms").ToArray()));
 		}
 	}
 
@@ -193,7 +193,7 @@ public class BotTests
 			p.Say("200001", "!croom 2");
 			Assert.Equal("Admin переходит в комнату 2 «Модераторская».", p.Reply("200002"));
 			Assert.Equal("Вы в комнате 2 «Модераторская»: Для модераторов", p.Reply("200001"));
-			Assert.Contains("200001|2", Ui.Run(() => p.Get<List<string>>("listBox7").ToArray()));
+			Assert.Contains("200001|2", Ui.Run(() => p.Get<List<string>>("userRooms").ToArray()));
 			Assert.Equal("Admin - 200001 [2]", Ui.Run(() => p.Get<ListView>("listView2").Items["200001"].Text));
 		}
 	}

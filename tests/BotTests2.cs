@@ -45,7 +45,7 @@ public class BotTests2
 			Assert.Equal("Anna выгнан(а) из чата.", p.Reply("200001"));
 			Assert.Equal("Вас выгнали из чата.", p.Reply("200002", "выгнали"));
 			Assert.Equal("Пользователь Anna выгнан из чата.", p.Reply("200003", "Пользователь"));
-			Assert.DoesNotContain("200002|1", Ui.Run(() => p.Get<List<string>>("listBox7").ToArray()));
+			Assert.DoesNotContain("200002|1", Ui.Run(() => p.Get<List<string>>("userRooms").ToArray()));
 		}
 	}
 
@@ -193,7 +193,7 @@ public class BotTests2
 			p.Say("200001", "!restart");
 			Assert.StartsWith("Чат перезапускается", p.Reply("200002", "перезапускается"));
 			Assert.StartsWith("Чат перезапускается", p.Reply("200003", "перезапускается"));
-			Assert.Empty(Ui.Run(() => p.Get<List<string>>("listBox7").ToArray()));
+			Assert.Empty(Ui.Run(() => p.Get<List<string>>("userRooms").ToArray()));
 		}
 	}
 }

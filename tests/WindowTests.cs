@@ -123,7 +123,7 @@ public class WindowTests
 		using (Program p = new Program(Users)) {
 			p.Online("200001|1", "200002|1", "200003|2");
 			Ui.Run(() => { p.Get<ComboBox>("comboBox1").SelectedIndex = 0; p.Get<TextBox>("textBox2").Text = "Объявление"; p.Get<RichTextBox>("richTextBox3").Text = "Сегодня викторина"; });
-			p.Click("button7_Click_1");
+			p.Click("button7_Click");
 			Assert.Equal("Объявление\nСегодня викторина", p.Reply("200001"));
 			Assert.Equal("Объявление\nСегодня викторина", p.Reply("200002"));
 			Assert.Empty(p.Rest("200003"));
@@ -168,7 +168,7 @@ public class WindowTests
 			p.Click("timer1_Tick");
 			Assert.Equal("Вы долго молчали и были выведены из чата.", p.Reply("200002", "выведены"));
 			Assert.Equal("Anna выходит из чата.", p.Reply("200003", "Anna"));
-			Assert.Equal(new[] { "200003|1" }, p.Get<System.Collections.Generic.List<string>>("listBox7"));
+			Assert.Equal(new[] { "200003|1" }, p.Get<System.Collections.Generic.List<string>>("userRooms"));
 			Assert.Equal(0, Ui.Run(() => p.Get<ListView>("listView2").Items["200002"].ImageIndex));
 		}
 	}
@@ -228,7 +228,7 @@ public class WindowTests
 			Assert.True(Ui.Run(() => p.Form.Visible));
 			p.Click("включитьtoolStripMenuItem3_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "В сети");
-			Assert.False(Ui.Run(() => p.Get<ToolStripMenuItem>("включитьtoolStripMenuItem3").Enabled));
+			Assert.False(Ui.Run(() => p.Get<ToolStripMenuItem>("включитьЧатToolStripMenuItem").Enabled));
 			p.Click("отключитьЧатToolStripMenuItem_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "Не в сети");
 			p.Click("включитьtoolStripMenuItem3_Click");

@@ -55,9 +55,9 @@ namespace ICQClient
 				SendMessage(UserWord(youban, uin), source);
 				return;
 			}
-			for (var i = 0; i < listBox11.Count; i++)
+			for (var i = 0; i < idleMinutes.Count; i++)
 			{
-				if (listBox11[i].StartsWith(source + "|")) listBox11[i] = source + "|0";
+				if (idleMinutes[i].StartsWith(source + "|")) idleMinutes[i] = source + "|0";
 			}
 			if (cinfoStep.ContainsKey(uin))
 			{
@@ -313,7 +313,7 @@ namespace ICQClient
 					else
 					{
 						MessageToRoom(uin, room, RoomWord(UserWord(userchangeroom, uin), param));
-						listBox7[listBox7.IndexOf(source + "|" + room)] = source + "|" + param;
+						userRooms[userRooms.IndexOf(source + "|" + room)] = source + "|" + param;
 						updateuserslist();
 						SendMessage(RoomWord(UserWord(enterroom, uin), param), source);
 						MessageToRoom(uin, param, RoomWord(UserWord(userenterroom, uin), param));
@@ -418,9 +418,9 @@ namespace ICQClient
 		/// </summary>
 		string UserRoom(int uin)
 		{
-			for (var i = 0; i < listBox7.Count; i++)
+			for (var i = 0; i < userRooms.Count; i++)
 			{
-				string[] t = listBox7[i].Split('|');
+				string[] t = userRooms[i].Split('|');
 				if (t[0] == Convert.ToString(uin)) return t[1];
 			}
 			return null;

@@ -95,7 +95,7 @@ namespace ICQClient
 			{
 				this.Invoke(new ButtonDelegate(buttonactive), loginButton, false);
 				this.Invoke(new ButtonDelegate(buttonactive), disconnectButton, true);
-				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), включитьtoolStripMenuItem3, false);
+				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), включитьЧатToolStripMenuItem, false);
 				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), отключитьЧатToolStripMenuItem, true);
 				this.Invoke(new LabelDelegate(labelset), label23, "В сети", System.Drawing.Color.Green);
 			}
@@ -103,7 +103,7 @@ namespace ICQClient
 			{
 				this.Invoke(new ButtonDelegate(buttonactive), loginButton, true);
 				this.Invoke(new ButtonDelegate(buttonactive), disconnectButton, false);
-				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), включитьtoolStripMenuItem3, true);
+				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), включитьЧатToolStripMenuItem, true);
 				this.Invoke(new ToolStripMenuItemDelegate(toolstripmenuitemactive), отключитьЧатToolStripMenuItem, false);
 				this.Invoke(new LabelDelegate(labelset), label23, "Не в сети", System.Drawing.Color.Red);
 			}
@@ -131,9 +131,9 @@ namespace ICQClient
 
         void Log(string text)
         {
-          	bool scollDown = packetViewTextBox.SelectionStart == packetViewTextBox.TextLength;
+          	bool scrollDown = packetViewTextBox.SelectionStart == packetViewTextBox.TextLength;
            	packetViewTextBox.Text += Environment.NewLine + text;
-            if (scollDown)
+            if (scrollDown)
                 packetViewTextBox.SelectionStart = packetViewTextBox.TextLength;
             packetViewTextBox.ScrollToCaret();
 		}

@@ -52,12 +52,12 @@ namespace ICQClient
 			показатьОкноToolStripMenuItem = new ToolStripMenuItem("Показать окно", null, показатьОкноToolStripMenuItem_Click) { Enabled = false };
 			скрытьОкноToolStripMenuItem = new ToolStripMenuItem("Скрыть окно", null, скрытьОкноToolStripMenuItem_Click);
 			toolStripMenuItem1 = new ToolStripSeparator();
-			включитьtoolStripMenuItem3 = new ToolStripMenuItem("Включить чат", null, включитьtoolStripMenuItem3_Click);
+			включитьЧатToolStripMenuItem = new ToolStripMenuItem("Включить чат", null, включитьtoolStripMenuItem3_Click);
 			отключитьЧатToolStripMenuItem = new ToolStripMenuItem("Отключить чат", null, отключитьЧатToolStripMenuItem_Click) { Enabled = false };
 			toolStripMenuItem2 = new ToolStripSeparator();
 			выходToolStripMenuItem = new ToolStripMenuItem("Выход", null, выходToolStripMenuItem_Click);
 			contextMenuStrip1.Items.AddRange(new ToolStripItem[] { показатьОкноToolStripMenuItem, скрытьОкноToolStripMenuItem, toolStripMenuItem1,
-				включитьtoolStripMenuItem3, отключитьЧатToolStripMenuItem, toolStripMenuItem2, выходToolStripMenuItem });
+				включитьЧатToolStripMenuItem, отключитьЧатToolStripMenuItem, toolStripMenuItem2, выходToolStripMenuItem });
 			notifyIcon1 = new NotifyIcon(components) { Icon = SystemIcons.Application, Text = "ICQChat Manager", ContextMenuStrip = contextMenuStrip1, Visible = true };
 
 			tabControl1 = new TabControl { Dock = DockStyle.Fill };
@@ -127,7 +127,7 @@ namespace ICQClient
 			richTextBox3.KeyDown += richTextBox3_KeyDown;
 			checkBox4 = Place(tabPage7, new CheckBox(), 10, 390, 250, 24, "Ctrl+Enter отправляет");
 			button7 = Place(tabPage7, new Button(), 500, 390, 120, 24, "Отправить");
-			button7.Click += button7_Click_1;
+			button7.Click += button7_Click;
 
 			// Настройки
 			numericUpDown2 = Number(tabPage6, label16 = new Label(), "Длина сообщения:", 10, 1, 10000);

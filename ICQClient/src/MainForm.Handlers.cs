@@ -74,12 +74,12 @@ namespace ICQClient
         {
             if (quizroom != null || quizroom != "")
             {
-                for (int i = 0; i < listBox2.Count; i++)
+                for (int i = 0; i < onlineUins.Count; i++)
                 {
-                    for (int f = 0; f < listBox7.Count; f++)
+                    for (int f = 0; f < userRooms.Count; f++)
                     {
-                        string[] status = listBox7[f].ToString().Split(new string[] { "|" }, StringSplitOptions.None);
-                        if (status[0] == listBox2[i].ToString() && status[1] == quizroom)
+                        string[] status = userRooms[f].ToString().Split(new string[] { "|" }, StringSplitOptions.None);
+                        if (status[0] == onlineUins[i].ToString() && status[1] == quizroom)
                         {
                             SendMessage(message, status[0]); break;
                         }
@@ -196,7 +196,7 @@ namespace ICQClient
             {
                 if (e.KeyCode == Keys.Return && e.Modifiers == Keys.Control)
                 {
-                    button7_Click_1(null, null);
+                    button7_Click(null, null);
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace ICQClient
             }
         }
 
-        void button7_Click_1(object sender, EventArgs e)
+        void button7_Click(object sender, EventArgs e)
         {
             if (comboBox1.SelectedItem != null && richTextBox3.Text != "")
             {
@@ -253,11 +253,11 @@ namespace ICQClient
 
         void timer1_Tick(object sender, EventArgs e)
         {
-            for (int i = listBox11.Count - 1; i >= 0; i--)
+            for (int i = idleMinutes.Count - 1; i >= 0; i--)
             {
-                string[] idle = listBox11[i].Split('|');
+                string[] idle = idleMinutes[i].Split('|');
                 int uin = Convert.ToInt32(idle[0]), minutes = Convert.ToInt32(idle[1]) + 1;
-                listBox11[i] = idle[0] + "|" + minutes;
+                idleMinutes[i] = idle[0] + "|" + minutes;
                 if (minutes == numericUpDown3.Value - 1)
                 {
                     SendMessage(UserWord(warningtimeout, uin), idle[0]);

@@ -27,7 +27,7 @@ namespace ICQClient
 		private System.Windows.Forms.Label label29;
 		private System.Windows.Forms.Button button6;
 		private System.Windows.Forms.Button button5;
-		private System.Windows.Forms.ToolStripMenuItem включитьtoolStripMenuItem3;
+		private System.Windows.Forms.ToolStripMenuItem включитьЧатToolStripMenuItem;
 		public System.Windows.Forms.ListView listView2;
 		private System.Windows.Forms.Label label12;
 		private System.Windows.Forms.CheckBox checkBox3;
@@ -225,8 +225,8 @@ namespace ICQClient
 		public void MessageToRoom(int uin, string room, string text)
 		{
 			if (text != null) {
-				for (var i = 0; i < listBox7.Count; i++) {
-					string[] t = listBox7[i].Split(new string[]{"|"}, StringSplitOptions.None);
+				for (var i = 0; i < userRooms.Count; i++) {
+					string[] t = userRooms[i].Split(new string[]{"|"}, StringSplitOptions.None);
 					if (t[1] == room) {
 						if (t[0] != Convert.ToString(uin)) {
 							SendMessage(text, t[0]);
@@ -244,8 +244,8 @@ namespace ICQClient
 		public void MessageToAll(int uin, string text)
 		{
 			if (text != null) {
-				for (var i = 0; i < listBox7.Count; i++) {
-					string[] t = listBox7[i].Split(new string[]{"|"}, StringSplitOptions.None);
+				for (var i = 0; i < userRooms.Count; i++) {
+					string[] t = userRooms[i].Split(new string[]{"|"}, StringSplitOptions.None);
 					if (t[0] != Convert.ToString(uin)) {
 						SendMessage(text, t[0]);
 					}
@@ -260,22 +260,22 @@ namespace ICQClient
 		/// <param name="room">Комната, в которую добавляяют пользователя.</param>
 		public bool AddUserOnline(int uin, string room)
 		{
-			for (var i = 0; i < listBox2.Count; i++) {
-				if (listBox2[i] == Convert.ToString(uin)) {
+			for (var i = 0; i < onlineUins.Count; i++) {
+				if (onlineUins[i] == Convert.ToString(uin)) {
 					return false;
 				}
 			}
 			string[] text = API.ChatManager.ModuleAPI.getUser(uin);
 			if (text[0] != "unknown") {
-				listBox2.Add(Convert.ToString(uin));
-				listBox7.Add(Convert.ToString(uin) + "|" + room);
+				onlineUins.Add(Convert.ToString(uin));
+				userRooms.Add(Convert.ToString(uin) + "|" + room);
 				for (var i = 0; i < listView2.Items.Count; i++)
 				{
 					if (listView2.Items[i].Name != Convert.ToString(uin)) continue;
 					listView2.Items[i].Text = text[2] + " - " + text[0] + " [" + room + "]";
 					listView2.Items[i].ImageIndex = 1;
 				}
-				listBox11.Add(Convert.ToString(uin) + "|0");
+				idleMinutes.Add(Convert.ToString(uin) + "|0");
 			}
 			return true;
 		}
@@ -286,18 +286,18 @@ namespace ICQClient
 		/// <param name="uin">Уин, пользователя, которого необходимо удалить из комнаты.</param>
 		public bool DeleteUserOnline(int uin)
 		{
-			for (int i = 0; i < listBox2.Count; i++) {
-				if (listBox2[i] == Convert.ToString(uin)) {
+			for (int i = 0; i < onlineUins.Count; i++) {
+				if (onlineUins[i] == Convert.ToString(uin)) {
 					string[] text = API.ChatManager.ModuleAPI.getUser(uin);
-					listBox2.RemoveAt(i);
-					listBox7.RemoveAt(i);
+					onlineUins.RemoveAt(i);
+					userRooms.RemoveAt(i);
 					for (var k = 0; k < listView2.Items.Count; k++)
 					{
 						if (listView2.Items[k].Name != Convert.ToString(uin)) continue;
 						listView2.Items[k].Text = text[2] + " - " + text[0] + " [0]";
 						listView2.Items[k].ImageIndex = 0;
 					}
-					listBox11.RemoveAt(i);
+					idleMinutes.RemoveAt(i);
 					return true;
 				}
 			}
@@ -310,9 +310,9 @@ namespace ICQClient
 		public System.Collections.Generic.List<string[]> Users()
 		{
 			System.Collections.Generic.List<string[]> result = new System.Collections.Generic.List<string[]>();
-			for (var i = 0; i < listBox7.Count; i++)
+			for (var i = 0; i < userRooms.Count; i++)
 			{
-				var t = listBox7[i].Split('|');
+				var t = userRooms[i].Split('|');
 				result.Add(new string[]{t[0], t[1]});
 			}
 			return result;
@@ -331,11 +331,11 @@ namespace ICQClient
 		#endregion
 		
 		List<string> listBox4 = new List<string>();
-		List<string> listBox7 = new List<string>();
+		List<string> userRooms = new List<string>();
 		List<string> listBox10 = new List<string>();
 		List<string> listBox1 = new List<string>();
-		List<string> listBox2 = new List<string>();
-		List<string> listBox11 = new List<string>();
+		List<string> onlineUins = new List<string>();
+		List<string> idleMinutes = new List<string>();
 		List<string> listBox3 = new List<string>();
 		
 		//RTF
