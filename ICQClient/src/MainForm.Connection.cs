@@ -4,7 +4,6 @@ using System.Net;
 using System.Threading;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using Cynovo;
 using Cynovo.NOscar;
 using Interface;
 
@@ -39,7 +38,7 @@ namespace ICQClient
 		{
 			try
 			{
-				System.Net.WebClient myWebClient = new System.Net.WebClient();
+				WebClient myWebClient = new WebClient();
                 myWebClient.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.1; Win64; x64; Trident/4.0; Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1; SV1) ; .NET CLR 2.0.50727; SLCC2; .NET CLR 3.5.30729; .NET CLR 3.0.30729; Media Center PC 6.0; Tablet PC 2.0; .NET4.0C; .NET4.0E)");
                 Int32 version = Convert.ToInt32(myWebClient.DownloadString("http://updates.example/version.txt"));
                 if (version <= 6)
@@ -306,7 +305,7 @@ namespace ICQClient
 			Random random = new Random();
 			random.NextBytes(snac.IcbmID);
 			
-			MainForm.SendHelper helper = new MainForm.SendHelper(this, result, source);
+			SendHelper helper = new SendHelper(this, result, source);
 			SendSnacSequence.SendSnac(connection, snac, helper.Timeout, helper.Response);
 		}
 	}

@@ -53,9 +53,8 @@ namespace ICQClient
 		            }
 		            else
 		            {
-			            string status = quiz[i][3];
-			            StringBuilder sb = new StringBuilder(status);
-			            sb[Convert.ToInt32(quiz[i][5])] = Convert.ToChar(quiz[i][2][Convert.ToInt32(quiz[i][5])].ToString());
+			            StringBuilder sb = new StringBuilder(quiz[i][3]);
+			            sb[Convert.ToInt32(quiz[i][5])] = quiz[i][2][Convert.ToInt32(quiz[i][5])];
 				        quiz[i][3]=sb.ToString();
                         quiz[i][5] = Convert.ToString(Convert.ToInt32(quiz[i][5]) + 1);
                         quiz[i][4] = Convert.ToString(Convert.ToInt32(quiz[i][4]) - Convert.ToInt32(numericUpDown6.Value));
@@ -90,23 +89,22 @@ namespace ICQClient
 
         private void quizupdate(int id)
         {
-            string string1;
-            string[] array;
+            string line;
+            string[] fields;
             int count = File.ReadAllLines(@".\data\quiz.txt").Length;
             StreamReader reader = new StreamReader(@".\data\quiz.txt");
-            System.Random rand = new System.Random();
+            Random rand = new Random();
             int rnd = rand.Next(count);
 
-            while ((string1 = reader.ReadLine()) != null)
+            while ((line = reader.ReadLine()) != null)
             {
-                array = string1.Split(new string[] { "<string>" }, StringSplitOptions.None);
-                if (Convert.ToInt32(array[0]) == rnd)
+                fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
+                if (Convert.ToInt32(fields[0]) == rnd)
                 { 
-                    quiz[id][1] = (array[0]); quiz[id][0] = (array[1]); quiz[id][2] = (array[2]);
-                    quiz[id][3] = StringRepeat(Convert.ToChar("*"), Convert.ToInt32(quiz[id][2].Length));
-                    string status = quiz[id][3];
-                    StringBuilder sb = new StringBuilder(status);
-                    sb[Convert.ToInt32(quiz[id][5])] = Convert.ToChar(quiz[id][2][Convert.ToInt32(quiz[id][5])].ToString());
+                    quiz[id][1] = fields[0]; quiz[id][0] = fields[1]; quiz[id][2] = fields[2];
+                    quiz[id][3] = StringRepeat('*', quiz[id][2].Length);
+                    StringBuilder sb = new StringBuilder(quiz[id][3]);
+                    sb[Convert.ToInt32(quiz[id][5])] = quiz[id][2][Convert.ToInt32(quiz[id][5])];
                     quiz[id][3] = sb.ToString();
                     quiz[id][5] = "1";
                     quiz[id][4] = Convert.ToString(numericUpDown1.Value);

@@ -307,9 +307,9 @@ namespace ICQClient
 		/// <summary>
 		/// Получает коллекцию с пользователями Уин участника|Комната, в которой он находится.
 		/// </summary>
-		public System.Collections.Generic.List<string[]> Users()
+		public List<string[]> Users()
 		{
-			System.Collections.Generic.List<string[]> result = new System.Collections.Generic.List<string[]>();
+			List<string[]> result = new List<string[]>();
 			for (var i = 0; i < userRooms.Count; i++)
 			{
 				var t = userRooms[i].Split('|');
@@ -548,7 +548,7 @@ namespace ICQClient
 			thread.Start();
 		}
 		#endregion
-		public string[] hand(string[] commands, int count)
+		public string[] PadCommands(string[] commands, int count)
 		{
 			List<string> result = new List<string>();
 			result.AddRange(commands);
@@ -571,213 +571,208 @@ namespace ICQClient
 									
 				string line;
 				string[] lines;
-	 			System.IO.StreamReader reads_ = new System.IO.StreamReader(@".\data\complaints.txt");
+	 			System.IO.StreamReader complaintsReader = new System.IO.StreamReader(@".\data\complaints.txt");
 
-		        while ((line = reads_.ReadLine()) != null)
+		        while ((line = complaintsReader.ReadLine()) != null)
 		        {
 		                lines = line.Split(new string[] {"<string>"}, StringSplitOptions.None);
 		                listView3.Items.Add(lines[0]).SubItems.Add(lines[1]);
 		        }
 	
-		        reads_.Close();
-				string lined;
-				string[] linesd;
+		        complaintsReader.Close();
 				
-				System.IO.StreamReader readd = new System.IO.StreamReader(@".\data\commands.txt");
+				System.IO.StreamReader commandsReader = new System.IO.StreamReader(@".\data\commands.txt");
 				
-				while ((lined = readd.ReadLine()) != null)
+				while ((line = commandsReader.ReadLine()) != null)
 				{
-					linesd = lined.Split(new string[] { "=" }, StringSplitOptions.None);
-					if (lined.Contains("="))
+					lines = line.Split(new string[] { "=" }, StringSplitOptions.None);
+					if (line.Contains("="))
 					{
-						if (linesd[0] == "reg")
+						if (lines[0] == "reg")
 						{
-							reg = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							reg = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "enter")
+						if (lines[0] == "enter")
 						{
-							enter = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							enter = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "exit")
+						if (lines[0] == "exit")
 						{
-							exit = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							exit = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "help")
+						if (lines[0] == "help")
 						{
-							help = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							help = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "info")
+						if (lines[0] == "info")
 						{
-							info = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							info = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "cinfo")
+						if (lines[0] == "cinfo")
 						{
-							cinfo = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							cinfo = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "minfo")
+						if (lines[0] == "minfo")
 						{
-							minfo = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							minfo = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "nick")
+						if (lines[0] == "nick")
 						{
-							nick = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							nick = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "online")
+						if (lines[0] == "online")
 						{
-							online = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							online = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "news")
+						if (lines[0] == "news")
 						{
-							news = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							news = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "rooms")
+						if (lines[0] == "rooms")
 						{
-							rooms = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							rooms = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "room")
+						if (lines[0] == "room")
 						{
-							room1 = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							room1 = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "croom")
+						if (lines[0] == "croom")
 						{
-							croom = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							croom = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "pm")
+						if (lines[0] == "pm")
 						{
-							pm = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							pm = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "invite")
+						if (lines[0] == "invite")
 						{
-							invite = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							invite = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "kicked")
+						if (lines[0] == "kicked")
 						{
-							kicked = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							kicked = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "wear")
+						if (lines[0] == "wear")
 						{
-							wear = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							wear = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "status")
+						if (lines[0] == "status")
 						{
-							status = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							status = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "delivery")
+						if (lines[0] == "delivery")
 						{
-							delivery = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							delivery = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "ban")
+						if (lines[0] == "ban")
 						{
-							ban = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							ban = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "access")
+						if (lines[0] == "access")
 						{
-							access = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							access = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "allonline")
+						if (lines[0] == "allonline")
 						{
-							allonline = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							allonline = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "shop")
+						if (lines[0] == "shop")
 						{
-							shop = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							shop = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "house")
+						if (lines[0] == "house")
 						{
-							house = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							house = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "restart")
+						if (lines[0] == "restart")
 						{
-							restart = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							restart = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "deleteroom")
+						if (lines[0] == "deleteroom")
 						{
-							deleteroom = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							deleteroom = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "topicroom")
+						if (lines[0] == "topicroom")
 						{
-							topicroom = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							topicroom = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "toadmin")
+						if (lines[0] == "toadmin")
 						{
-							toadmin = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							toadmin = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
-						if (linesd[0] == "givemoney")
+						if (lines[0] == "givemoney")
 						{
-							givemoney = linesd[1].Split(new string[] { "," }, StringSplitOptions.None);
+							givemoney = lines[1].Split(new string[] { "," }, StringSplitOptions.None);
 						}
 					}
 				}
 	
-				readd.Close();
+				commandsReader.Close();
 				
 				max = 0;
-				for (int qwe = 0; qwe < 2; qwe++)
-				{
-					if (reg.Length > max) max = reg.Length;
-					if (enter.Length > max) max = enter.Length;
-					if (exit.Length > max) max = exit.Length;
-					if (help.Length > max) max = help.Length;
-					if (info.Length > max) max = info.Length;
-					if (cinfo.Length > max) max = cinfo.Length;
-					if (minfo.Length > max) max = minfo.Length;
-					if (nick.Length > max) max = nick.Length;
-					if (online.Length > max) max = online.Length;
-					if (news.Length > max) max = news.Length;
-					if (rooms.Length > max) max = rooms.Length;
-					if (room1.Length > max) max = room1.Length;
-					if (croom.Length > max) max = croom.Length;
-					if (pm.Length > max) max = pm.Length;
-					if (invite.Length > max) max = invite.Length;
-					if (kicked.Length > max) max = kicked.Length;
-					if (wear.Length > max) max = wear.Length;
-					if (status.Length > max) max = status.Length;
-					if (delivery.Length > max) max = delivery.Length;
-					if (ban.Length > max) max = ban.Length;
-					if (access.Length > max) max = access.Length;
-					if (allonline.Length > max) max = allonline.Length;
-					if (shop.Length > max) max = shop.Length;
-					if (house.Length > max) max = house.Length;
-					if (restart.Length > max) max = restart.Length;
-					if (deleteroom.Length > max) max = deleteroom.Length;
-					if (topicroom.Length > max) max = topicroom.Length;
-					if (toadmin.Length > max) max = toadmin.Length;
-					if (givemoney.Length > max) max = givemoney.Length;
-				}
+				if (reg.Length > max) max = reg.Length;
+				if (enter.Length > max) max = enter.Length;
+				if (exit.Length > max) max = exit.Length;
+				if (help.Length > max) max = help.Length;
+				if (info.Length > max) max = info.Length;
+				if (cinfo.Length > max) max = cinfo.Length;
+				if (minfo.Length > max) max = minfo.Length;
+				if (nick.Length > max) max = nick.Length;
+				if (online.Length > max) max = online.Length;
+				if (news.Length > max) max = news.Length;
+				if (rooms.Length > max) max = rooms.Length;
+				if (room1.Length > max) max = room1.Length;
+				if (croom.Length > max) max = croom.Length;
+				if (pm.Length > max) max = pm.Length;
+				if (invite.Length > max) max = invite.Length;
+				if (kicked.Length > max) max = kicked.Length;
+				if (wear.Length > max) max = wear.Length;
+				if (status.Length > max) max = status.Length;
+				if (delivery.Length > max) max = delivery.Length;
+				if (ban.Length > max) max = ban.Length;
+				if (access.Length > max) max = access.Length;
+				if (allonline.Length > max) max = allonline.Length;
+				if (shop.Length > max) max = shop.Length;
+				if (house.Length > max) max = house.Length;
+				if (restart.Length > max) max = restart.Length;
+				if (deleteroom.Length > max) max = deleteroom.Length;
+				if (topicroom.Length > max) max = topicroom.Length;
+				if (toadmin.Length > max) max = toadmin.Length;
+				if (givemoney.Length > max) max = givemoney.Length;
 				
-				reg = hand(reg, (max - reg.Length));
-				enter = hand(enter, (max - enter.Length));
-				exit = hand(exit, (max - exit.Length));
-				help = hand(help, (max - help.Length));
-				info = hand(info, (max - info.Length));
-				cinfo = hand(cinfo, (max - cinfo.Length));
-				minfo = hand(minfo, (max - minfo.Length));
-				nick = hand(nick, (max - nick.Length));
-				online = hand(online, (max - online.Length));
-				news = hand(news, (max - news.Length));
-				rooms = hand(rooms, (max - rooms.Length));
-				room1 = hand(room1, (max - room1.Length));
-				croom = hand(croom, (max - croom.Length));
-				pm = hand(pm, (max - pm.Length));
-				invite = hand(invite, (max - invite.Length));
-				kicked = hand(kicked, (max - kicked.Length));
-				wear = hand(wear, (max - wear.Length));
-				status = hand(status, (max - status.Length));
-				delivery = hand(delivery, (max - delivery.Length));
-				ban = hand(ban, (max - ban.Length));
-				access = hand(access, (max - access.Length));
-				allonline = hand(allonline, (max - allonline.Length));
-				shop = hand(shop, (max - shop.Length));
-				house = hand(house, (max - house.Length));
-				restart = hand(restart, (max - restart.Length));
-				deleteroom = hand(deleteroom, (max - deleteroom.Length));
-				topicroom = hand(topicroom, (max - topicroom.Length));
-				toadmin = hand(toadmin, (max - toadmin.Length));
-				givemoney = hand(givemoney, (max - givemoney.Length));
+				reg = PadCommands(reg, max - reg.Length);
+				enter = PadCommands(enter, max - enter.Length);
+				exit = PadCommands(exit, max - exit.Length);
+				help = PadCommands(help, max - help.Length);
+				info = PadCommands(info, max - info.Length);
+				cinfo = PadCommands(cinfo, max - cinfo.Length);
+				minfo = PadCommands(minfo, max - minfo.Length);
+				nick = PadCommands(nick, max - nick.Length);
+				online = PadCommands(online, max - online.Length);
+				news = PadCommands(news, max - news.Length);
+				rooms = PadCommands(rooms, max - rooms.Length);
+				room1 = PadCommands(room1, max - room1.Length);
+				croom = PadCommands(croom, max - croom.Length);
+				pm = PadCommands(pm, max - pm.Length);
+				invite = PadCommands(invite, max - invite.Length);
+				kicked = PadCommands(kicked, max - kicked.Length);
+				wear = PadCommands(wear, max - wear.Length);
+				status = PadCommands(status, max - status.Length);
+				delivery = PadCommands(delivery, max - delivery.Length);
+				ban = PadCommands(ban, max - ban.Length);
+				access = PadCommands(access, max - access.Length);
+				allonline = PadCommands(allonline, max - allonline.Length);
+				shop = PadCommands(shop, max - shop.Length);
+				house = PadCommands(house, max - house.Length);
+				restart = PadCommands(restart, max - restart.Length);
+				deleteroom = PadCommands(deleteroom, max - deleteroom.Length);
+				topicroom = PadCommands(topicroom, max - topicroom.Length);
+				toadmin = PadCommands(toadmin, max - toadmin.Length);
+				givemoney = PadCommands(givemoney, max - givemoney.Length);
 							
-				System.IO.StreamReader read = new System.IO.StreamReader(@".\data\messages.txt");
+				System.IO.StreamReader messagesReader = new System.IO.StreamReader(@".\data\messages.txt");
 				
-				while ((line = read.ReadLine()) != null)
+				while ((line = messagesReader.ReadLine()) != null)
 				{
 					lines = line.Split(new string[] { "=" }, StringSplitOptions.None);
 					if (line.Contains("="))
@@ -1085,7 +1080,7 @@ namespace ICQClient
 					}
 				}
 	
-				read.Close();
+				messagesReader.Close();
 				
 				if (authaccept != "" && requestauth != "" && thankreg != "" && nick1 != "" && nick2 != "" && nick3 != "" && nick4 != "" && requesreg != "" && authalready != "" && 	exitofchat != "" && getofchat != "" && useralready != "" && userkiked != "" && usernotauth != "" && invitationok != "" && usernotextis != "" && moreinfofromreg != "" && yourname != "" && errorgrooproom != "" && nonews != "" && entertextls != "" && nickedited != "" && invidationtext != "" && yourinfo != "" && userinfo != "" && yoursex != "" && yourcity != "" && thankchangeinfo != "" && lssended != "" && lstitle != "" && userenterchat != "" && userregofchat != "" && userexitofchat != "" && userchangenick != "" && userenterroom != "" && userchangeroom != "" && newmessage != "" && answervalid != "" && answernotget != "" && questiongive != "" && kikedusertimeout != "" && warningtimeout != "" && alreadyroom != "" && ignore != "" && usersonline != "" && usersonlineline != "" && usersall != "" && usersallline != "" && roomnotextis != "" && roomshow != "" && roomlist != "" && roomlistline != "" && roomselect != "" && enterroom != "" && userkikedofchat != "" && closedroom1 != "" && closedroom2 != "" && userban != "" && youban != "" && changegroop != "" && groopnotexists != "" && yourchangegroop != "" && useralreadygroop != "" && shophouses != "" && shophousesline != "" && errorid != "" && thankbuy != "" && needmoremoney != "" && housenotexists != "" && housebuyedalready != "" && chatrestarted != "" && roomdeleted != "" && errordeleteroom != "" && nickalready != "")
 				{
