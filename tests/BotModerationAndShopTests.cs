@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Xunit;
 
 /// <summary>Private messages, moderation, the shop and the other commands; 200001 is the administrator.</summary>
-public class BotTests2
+public class BotModerationAndShopTests
 {
 	[Fact]
 	public void PmGoesToTheUserWithTheSendersName()
