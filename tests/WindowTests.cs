@@ -226,12 +226,12 @@ public class WindowTests
 			Assert.False(Ui.Run(() => p.Form.Visible));
 			p.Click("показатьОкноToolStripMenuItem_Click");
 			Assert.True(Ui.Run(() => p.Form.Visible));
-			p.Click("включитьtoolStripMenuItem3_Click");
+			p.Click("включитьЧатToolStripMenuItem_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "В сети");
 			Assert.False(Ui.Run(() => p.Get<ToolStripMenuItem>("включитьЧатToolStripMenuItem").Enabled));
 			p.Click("отключитьЧатToolStripMenuItem_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "Не в сети");
-			p.Click("включитьtoolStripMenuItem3_Click");
+			p.Click("включитьЧатToolStripMenuItem_Click");
 			Helpers.WaitFor(() => p.Text("label23") == "В сети");
 			NotifyIcon icon = p.Get<NotifyIcon>("notifyIcon1");
 			p.Click("выходToolStripMenuItem_Click");

@@ -52,7 +52,7 @@ namespace ICQClient
 			показатьОкноToolStripMenuItem = new ToolStripMenuItem("Показать окно", null, показатьОкноToolStripMenuItem_Click) { Enabled = false };
 			скрытьОкноToolStripMenuItem = new ToolStripMenuItem("Скрыть окно", null, скрытьОкноToolStripMenuItem_Click);
 			toolStripMenuItem1 = new ToolStripSeparator();
-			включитьЧатToolStripMenuItem = new ToolStripMenuItem("Включить чат", null, включитьtoolStripMenuItem3_Click);
+			включитьЧатToolStripMenuItem = new ToolStripMenuItem("Включить чат", null, включитьЧатToolStripMenuItem_Click);
 			отключитьЧатToolStripMenuItem = new ToolStripMenuItem("Отключить чат", null, отключитьЧатToolStripMenuItem_Click) { Enabled = false };
 			toolStripMenuItem2 = new ToolStripSeparator();
 			выходToolStripMenuItem = new ToolStripMenuItem("Выход", null, выходToolStripMenuItem_Click);

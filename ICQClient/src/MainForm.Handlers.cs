@@ -162,7 +162,7 @@ namespace ICQClient
             }
         }
         
-        void включитьtoolStripMenuItem3_Click(object sender, EventArgs e)
+        void включитьЧатToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (connection != null)
             {
