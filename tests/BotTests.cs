@@ -52,6 +52,7 @@ public class BotTests
 			Assert.Equal("Anna входит в чат.", p.Reply("200003"));
 			p.Say("200002", "!enter");
 			Assert.Equal("Вы уже в чате.", p.Reply("200002"));
+			Assert.False(Ui.Run(() => p.Form.AddUserOnline(300001, "1")));
 			Ui.Run(() => p.Get<CheckBox>("checkBox3").Checked = true);
 			p.Say("200001", "!ENTER");
 			Assert.Contains("Выберите комнату: !croom <номер>\nКомнаты:\n1 — Общая: Общение на любые темы\n2 — Модераторская", p.Reply("200001"));
@@ -77,15 +78,17 @@ public class BotTests
 	[Fact]
 	public void HelpAndNewsComeFromTheirFiles()
 	{
-		using (Program p = new Program(Program.Users)) {
+		using (Program p = new Program(folder => { Program.Users(folder); string messages = Path.Combine(folder, "data", "messages.txt"); File.WriteAllText(messages, File.ReadAllText(messages).Replace("nonews=Новостей нет.", "nonews=Новостей нет на <time:second>.")); })) {
 			p.Online();
 			p.Say("200002", "!help");
 			Assert.Contains("!enter — войти в чат, !exit — выйти.", p.Reply("200002"));
 			p.Say("200002", "!news");
 			Assert.EndsWith(DateTime.Today.ToString("yyyy") + ": чат открыт!", p.Reply("200002"));
 			File.Delete(Path.Combine(p.Folder, "data", "news.txt"));
+			System.Threading.Thread.Sleep(1000); // the time of sending, not of the start
+			string second = DateTime.Now.ToString("ss");
 			p.Say("200002", "!новости");
-			Assert.Equal("Новостей нет.", p.Reply("200002"));
+			Assert.Contains(p.Reply("200002"), new[] { "Новостей нет на " + second + ".", "Новостей нет на " + DateTime.Now.ToString("ss") + "." });
 		}
 	}
 

@@ -215,6 +215,10 @@ public class WindowTests
 			for (int tick = 0; tick <= answer.Length; tick++)
 				p.Click("timer2_Tick");
 			p.Reply("200002", "Никто не ответил");
+			File.AppendAllText(Path.Combine(p.Folder, "data", "rooms.txt"), "Новая<string>Без уровня<string>4\r\n"); // lacks its level, quiz and closed fields
+			Assert.ThrowsAny<Exception>(() => p.Click("timer2_Tick"));
+			API.ChatManager.ModuleAPI.giveRoom("DESCRIPTION", "Викторина", 2); // rooms.txt is not left open
+			Assert.Equal("Викторина", API.ChatManager.ModuleAPI.getRoom(2)[1]);
 		}
 	}
 

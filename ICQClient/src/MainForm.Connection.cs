@@ -171,19 +171,18 @@ namespace ICQClient
 		{
 			comboBox1.Items.Clear();
 			string str;
-			StreamReader readers = new StreamReader(".\\data\\rooms.txt");
+			using (StreamReader readers = new StreamReader(".\\data\\rooms.txt"))
 			while((str=readers.ReadLine())!=null)
 			{
 				string[] chats = str.Split(new string[] { "<string>" }, System.StringSplitOptions.None);
 				comboBox1.Items.Add(chats[0]+" ("+chats[2]+")");
 			}
-			readers.Close();
 		}
 		
 		private void settings()
 		{
 			string str;
-			StreamReader reader = new StreamReader(".\\settings.txt");
+			using (StreamReader reader = new StreamReader(".\\settings.txt"))
 			while((str=reader.ReadLine())!=null)
 			{
 				string[] settings = str.Split(new string[] { "=" }, System.StringSplitOptions.None);
@@ -287,13 +286,19 @@ namespace ICQClient
 					numericUpDown6.Value=Convert.ToDecimal(settings[1]);
 				}
 			}
-			reader.Close();
 		}
 
 		public void SendMessage(string result, string source)
 		{			
 			if (result.Length==0)
 				return;
+			result = result
+				.Replace("<time:hour>", DateTime.Now.ToString("HH"))
+				.Replace("<time:minute>", DateTime.Now.ToString("mm"))
+				.Replace("<time:second>", DateTime.Now.ToString("ss"))
+				.Replace("<time:year>", DateTime.Today.ToString("yyyy"))
+				.Replace("<time:month>", DateTime.Today.ToString("MMMM"))
+				.Replace("<time:day>", DateTime.Today.ToString("dd"));
 			
 			TlvChain chain = new TlvChain();
 			MessageBlock block = new MessageBlock(result);

@@ -16,8 +16,8 @@ namespace ICQClient
         {
             if (connection != null)
             {
-                StreamReader reader = new StreamReader(@".\data\rooms.txt");
                 string details;
+                using (StreamReader reader = new StreamReader(@".\data\rooms.txt"))
                 while ((details = reader.ReadLine()) != null)
                 {
                     string[] stats = details.Split(new string[] { "<string>" }, StringSplitOptions.None); int flag = 0;
@@ -36,7 +36,6 @@ namespace ICQClient
                         }
                     }
                 }
-                reader.Close();
                 for (int i = 0; i < quiz.Count; i++)
                 {
                     if (quiz[i][2] == "" && quiz[i][3] == "*" && quiz[i][5] == "0" && quiz[i][0] == "" && quiz[i][1] == "")
@@ -71,7 +70,7 @@ namespace ICQClient
 
         private void quizsend(string message, string quizroom)
         {
-            if (quizroom != null || quizroom != "")
+            if (quizroom != null && quizroom != "")
             {
                 for (int i = 0; i < onlineUins.Count; i++)
                 {
@@ -92,10 +91,10 @@ namespace ICQClient
             string line;
             string[] fields;
             int count = File.ReadAllLines(@".\data\quiz.txt").Length;
-            StreamReader reader = new StreamReader(@".\data\quiz.txt");
             Random rand = new Random();
             int rnd = rand.Next(count);
 
+            using (StreamReader reader = new StreamReader(@".\data\quiz.txt"))
             while ((line = reader.ReadLine()) != null)
             {
                 fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
@@ -115,7 +114,6 @@ namespace ICQClient
                     break;
                 }
             }
-            reader.Close();
         }
 
         void button11_Click(object sender, EventArgs e)
@@ -280,7 +278,7 @@ namespace ICQClient
         {
             listView2.Items.Clear();
             string line;
-            StreamReader reader = new StreamReader(@".\data\users.txt");
+            using (StreamReader reader = new StreamReader(@".\data\users.txt"))
             while ((line = reader.ReadLine()) != null)
             {
                 if (!line.Contains("<string>")) continue;
@@ -289,7 +287,6 @@ namespace ICQClient
                 ListViewItem item = listView2.Items.Add(user[2] + " - " + user[0] + " [" + (room ?? "0") + "]", room == null ? 0 : 1);
                 item.Name = user[0];
             }
-            reader.Close();
         }
 
         private string StringRepeat(char symbol, int count)

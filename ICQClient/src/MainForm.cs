@@ -134,14 +134,7 @@ namespace ICQClient
 				.Replace("<command:news>", news[0])
 				.Replace("<command:moreinfo>", cinfo[0])
 				.Replace("<command:rooms>", rooms[0])
-			                    .Replace("<line:new>", "\n")
-			                    // Времена
-				.Replace("<time:hour>", DateTime.Now.ToString("HH"))
-				.Replace("<time:minute>", DateTime.Now.ToString("mm"))
-				.Replace("<time:second>", DateTime.Now.ToString("ss"))
-				.Replace("<time:year>", DateTime.Today.ToString("yyyy"))
-				.Replace("<time:month>", DateTime.Today.ToString("MMMM"))
-				.Replace("<time:day>", DateTime.Today.ToString("dd"));
+			                    .Replace("<line:new>", "\n"); // времена подставляет SendMessage в момент отправки
 			return result;
 		}
 
@@ -277,7 +270,7 @@ namespace ICQClient
 				}
 				idleMinutes.Add(Convert.ToString(uin) + "|0");
 			}
-			return true;
+			return text[0] != "unknown";
 		}
 		
 		/// <summary>
@@ -548,13 +541,13 @@ namespace ICQClient
 			thread.Start();
 		}
 		#endregion
+		Random rand = new Random(); // один генератор на все массивы: заполнители не повторяются
 		public string[] PadCommands(string[] commands, int count)
 		{
 			List<string> result = new List<string>();
 			result.AddRange(commands);
 			for (var i = 0; i < count; i++)
 			{
-				Random rand = new Random();
 				result.Add(Convert.ToString(rand.Next(56765, 9354365)));
 			}
 			return result.ToArray();
@@ -571,15 +564,12 @@ namespace ICQClient
 									
 				string line;
 				string[] lines;
-	 			System.IO.StreamReader complaintsReader = new System.IO.StreamReader(@".\data\complaints.txt");
-
+	 			using (System.IO.StreamReader complaintsReader = new System.IO.StreamReader(@".\data\complaints.txt"))
 		        while ((line = complaintsReader.ReadLine()) != null)
 		        {
 		                lines = line.Split(new string[] {"<string>"}, StringSplitOptions.None);
 		                listView3.Items.Add(lines[0]).SubItems.Add(lines[1]);
 		        }
-	
-		        complaintsReader.Close();
 				
 				System.IO.StreamReader commandsReader = new System.IO.StreamReader(@".\data\commands.txt");
 				

@@ -7,7 +7,7 @@ namespace API.ChatManager {
             int result=0;
             string line;
             string[] fields;
-            StreamReader file = new StreamReader(".\\data\\users.txt");
+            using (StreamReader file = new StreamReader(".\\data\\users.txt"))
             while (((line = file.ReadLine()) != null)) {
                 {
                     fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
@@ -17,7 +17,6 @@ namespace API.ChatManager {
                     }
                 }
             }
-            file.Close();
             return result;
         }
     }

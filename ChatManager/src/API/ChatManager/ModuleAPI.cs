@@ -9,7 +9,7 @@ namespace API.ChatManager {
             string[] fields;
             result = new[] { "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown", "unknown" };
             if (File.Exists(".\\data\\users.txt")) {
-                StreamReader file = new StreamReader(".\\data\\users.txt");
+                using (StreamReader file = new StreamReader(".\\data\\users.txt"))
                 while (((line = file.ReadLine()) != null)) {
                     if (line.Contains("<string>")) {
                         fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
@@ -28,7 +28,6 @@ namespace API.ChatManager {
                         }
                     }
                 }
-                file.Close();
             }
             return result;
         }
@@ -99,7 +98,7 @@ namespace API.ChatManager {
             string[] fields;
             result = new[] { "unknown", "unknown", "unknown", "unknown", "unknown", "unknown" };
             if (File.Exists(".\\data\\rooms.txt")) {
-                StreamReader file = new StreamReader(".\\data\\rooms.txt");
+                using (StreamReader file = new StreamReader(".\\data\\rooms.txt"))
                 while (((line = file.ReadLine()) != null)) {
                     if (line.Contains("<string>")) {
                         fields = line.Split(new string[] { "<string>" }, StringSplitOptions.None);
@@ -114,7 +113,6 @@ namespace API.ChatManager {
                         }
                     }
                 }
-                file.Close();
             }
             return result;
         }
