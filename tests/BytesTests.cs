@@ -35,6 +35,10 @@ public class BytesTests
 			new AuthenticationResponseSnac("1", "host:5190", new byte[] { 9, 8 }, "", 3, AuthenticationResponseErrorCode.Success, "")));
 		Assert.Equal("host:5190", auth.Server);
 		Assert.Equal(new byte[] { 9, 8 }, auth.Cookie);
+
+		IcqMetaInfoResponseSnac meta = Assert.IsType<IcqMetaInfoResponseSnac>(ThroughFlap(new IcqMetaInfoResponseSnac(77, IcqMetaResponseSubType.UserBasicInfoReply, new byte[] { 10, 1, 2 })));
+		Assert.Equal(IcqMetaResponseSubType.UserBasicInfoReply, meta.InfoSubType);
+		Assert.Equal(new byte[] { 10, 1, 2 }, meta.InfoData);
 	}
 
 	[Fact]

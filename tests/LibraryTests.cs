@@ -37,6 +37,10 @@ public class LibraryTests : IDisposable
 			Assert.Equal(1024, connection.Data.MaxLocationInfoLength);
 			Assert.NotNull(connection.Data.IcbmParameterInfo);
 			Assert.Single(connection.Data.RateInfoBlocks);
+			connection.Close();
+			Helpers.WaitFor(() => !connection.Running);
+			connection.Start((sender, e) => { throw e.Exception; });
+			Helpers.WaitFor(() => connection.State == ConnectionState.Active);
 		}
 	}
 

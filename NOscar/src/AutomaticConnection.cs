@@ -65,6 +65,7 @@ namespace Cynovo.NOscar
 					connection.Close();
 					connection = null;
 				}
+				thread = null; // the thread ends here: Start may run it again
 			}
 		}
 		
@@ -100,15 +101,17 @@ namespace Cynovo.NOscar
 		}
 		
 		private void ConnectionStateChanged(object sender, EventArgs e) {
-			if (sender != connection) return;
-			SetState(connection.State);
+			OscarConnection current = connection; // the thread may clear the field meanwhile
+			if (sender != current) return;
+			SetState(current.State);
 		}
 		
 		protected override void OnClosing(EventArgs e) {
 			base.OnClosing(e);
 			if (abortFlag) return;
 			abortFlag = true;
-			if (connection != null) connection.Close();
+			OscarConnection current = connection; // the thread may clear the field meanwhile
+			if (current != null) current.Close();
 		}
 		
 		EventHandler AbortedByAuthorizationHandler;
@@ -131,10 +134,11 @@ namespace Cynovo.NOscar
 		}
 
 		public override void Send(Snac snac) {
-			if (State != ConnectionState.Active && State != ConnectionState.Negotiating)
+			OscarConnection current = connection; // the thread may clear the field meanwhile
+			if (current == null || State != ConnectionState.Active && State != ConnectionState.Negotiating)
 				throw new InvalidOperationException("Соединение отсутствует!");
 			if (SendingHandler != null) SendingHandler(this, new SnacEventArgs(snac));
-			connection.Send(snac);
+			current.Send(snac);
 		}
 		
 		public OscarConnection GetConnection(ushort family)

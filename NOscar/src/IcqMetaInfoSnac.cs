@@ -74,7 +74,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 	private int GetDataLength()
 	{
 		int dataLength = (infoDataConvertible != null) ? infoDataConvertible.GetByteLength() : infoData.Length;
-		if (infoType == IcqMetaInfoType.MetaInformationRequest)
+		if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse)
 			return 12 + dataLength;
 		return 10 + dataLength;
 	}
@@ -92,7 +92,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 		LEBitConverter.PutBytes(buffer, 8, infoSequenceNumber);
 		if (infoDataConvertible != null) {
 			using (MemoryStream m = new MemoryStream(buffer, true)) {
-				if (infoType == IcqMetaInfoType.MetaInformationRequest) {
+				if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
 					LEBitConverter.PutBytes(buffer, 10, infoSubType);
 					m.Position = 12;
 				} else {
@@ -101,7 +101,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 				infoDataConvertible.WriteBytes(m);
 			}
 		} else {
-			if (infoType == IcqMetaInfoType.MetaInformationRequest) {
+			if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
 				LEBitConverter.PutBytes(buffer, 10, infoSubType);
 				infoData.CopyTo(buffer, 12);
 			} else {
