@@ -49,12 +49,19 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 		this.ownerUin = LEBitConverter.ToInt32(chunk, 2);
 		this.infoType = (IcqMetaInfoType)LEBitConverter.ToUInt16(chunk, 6);
 		this.infoSequenceNumber = LEBitConverter.ToUInt16(chunk, 8);
-		if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
+		if (HasSubType) {
 			this.infoSubType = LEBitConverter.ToUInt16(chunk, 10);
 			this.infoData = SliceArray(chunk, 12, chunk.Length - 12);
 		} else {
 			this.infoData = SliceArray(chunk, 10, chunk.Length - 10);
 		}
+	}
+	
+	/// <summary>
+	/// Meta information requests and responses carry a sub-type before their data.
+	/// </summary>
+	bool HasSubType {
+		get { return infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse; }
 	}
 	
 	byte[] SliceArray(byte[] data, int start, int length)
@@ -74,7 +81,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 	private int GetDataLength()
 	{
 		int dataLength = (infoDataConvertible != null) ? infoDataConvertible.GetByteLength() : infoData.Length;
-		if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse)
+		if (HasSubType)
 			return 12 + dataLength;
 		return 10 + dataLength;
 	}
@@ -92,7 +99,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 		LEBitConverter.PutBytes(buffer, 8, infoSequenceNumber);
 		if (infoDataConvertible != null) {
 			using (MemoryStream m = new MemoryStream(buffer, true)) {
-				if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
+				if (HasSubType) {
 					LEBitConverter.PutBytes(buffer, 10, infoSubType);
 					m.Position = 12;
 				} else {
@@ -101,7 +108,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 				infoDataConvertible.WriteBytes(m);
 			}
 		} else {
-			if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
+			if (HasSubType) {
 				LEBitConverter.PutBytes(buffer, 10, infoSubType);
 				infoData.CopyTo(buffer, 12);
 			} else {
@@ -154,7 +161,7 @@ public class IcqMetaInfoSnac : TlvBasedSnac
 	
 	public override string ToString()
 	{
-		if (infoType == IcqMetaInfoType.MetaInformationRequest || infoType == IcqMetaInfoType.MetaInformationResponse) {
+		if (HasSubType) {
 			return string.Format("[{2} RequestID = {0:x} InfoSubType = {1:x}]", RequestID, infoSubType, GetType().Name);
 		} else {
 			return string.Format("[{2} RequestID = {0:x} InfoType = {1}]", RequestID, infoType, GetType().Name);
